@@ -78,14 +78,6 @@ namespace zombie_ops {
         // Favoring C# coding styles here.
         // XBOX Stuff
 
-        // Stores Persistent Data.  Automatically serializable.
-        public class SaveLevelData {
-            /// <summary>
-            /// The public field is what XmlSerializer writes; renaming it changes the XML element
-            /// name, and existing saves then load with the default value 0.
-            /// </summary>
-            public int level_info;
-        }
         // Reference for our save file.
         private SaveLevelData Save;
         /// <summary>
@@ -372,8 +364,7 @@ namespace zombie_ops {
                 container.DeleteFile("MZ");
             }
 
-            // Save must already hold an instance before this line; this method never creates one,
-            // so it relies on an earlier load or setup having assigned it.
+            // Save is a struct (Game1.7.cs), so it holds a value even before any file was read.
             Save.level_info = this.highest_level;
 
             // Create the file.
