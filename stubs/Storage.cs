@@ -11,10 +11,6 @@ namespace Microsoft.Xna.Framework.Storage
 {
     public sealed class StorageDevice
     {
-        private static readonly string root = Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create),
-            "zombie_ops");
-
         public bool IsConnected
         {
             get { return true; }
@@ -32,7 +28,8 @@ namespace Microsoft.Xna.Framework.Storage
 
         public IAsyncResult BeginOpenContainer(string displayName, AsyncCallback callback, object state)
         {
-            return Completed(new StorageContainer(Path.Combine(root, displayName)), callback, state);
+            string root = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
+            return Completed(new StorageContainer(Path.Combine(root, "zombie_ops", displayName)), callback, state);
         }
 
         public StorageContainer EndOpenContainer(IAsyncResult result)
