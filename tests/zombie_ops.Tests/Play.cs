@@ -30,6 +30,7 @@ namespace zombie_ops.Tests
         public readonly Game1 game;
         public int frame;
         public Color[] shot;
+        public bool help_shown;
         private bool want_shot;
         private readonly int device;
         private readonly IntPtr pad;
@@ -55,24 +56,30 @@ namespace zombie_ops.Tests
         {
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", data ?? NewFolder());
             Environment.SetEnvironmentVariable("ALSOFT_DRIVERS", "null");
-            Play play;
-            using (Game1 game = new Game1())
+            Play play = null;
+            try
             {
-                play = new Play(game, script);
-                try
+                using (Game1 game = new Game1())
                 {
-                    game.Components.Add(play);
-                    game.IsFixedTimeStep = false;
-                    game.Run();
-                }
-                finally
-                {
-                    SDL_JoystickDetachVirtual(play.device);
+                    play = new Play(game, script);
+                    try
+                    {
+                        game.Components.Add(play);
+                        game.IsFixedTimeStep = false;
+                        game.Run();
+                    }
+                    finally
+                    {
+                        SDL_JoystickDetachVirtual(play.device);
+                    }
                 }
             }
-            // MonoGame deletes a disposed game's GL context during the next game's frames, after SDL has
-            // closed the display it belonged to; that crashes Mesa, so the next game must not see it.
-            ((List<IntPtr>)typeof(GraphicsDevice).GetField("_disposeContexts", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            finally
+            {
+                // MonoGame deletes a disposed game's GL context during the next game's frames, after SDL
+                // has closed the display it belonged to; that crashes Mesa, so the next game must not see it.
+                ((List<IntPtr>)typeof(GraphicsDevice).GetField("_disposeContexts", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            }
             if ((play.script.Count > 0) != quits)
             {
                 throw new Exception(quits ? "the game did not close" : "the game closed before the script ended, at frame " + play.frame);
@@ -219,6 +226,53 @@ namespace zombie_ops.Tests
             get { return Get<int[,,]>("map"); }
         }
 
+        internal Zombie[] zombies
+        {
+            get { return Get<Zombie[]>("zombies"); }
+        }
+
+        internal Soldier[] soldiers
+        {
+            get { return Get<Soldier[]>("soldiers"); }
+        }
+
+        /// <summary>
+        /// Takes every zombie, survivor and pending mark off the map. One zombie stays counted, so the
+        /// level does not end.
+        /// </summary>
+        public void Clear()
+        {
+            foreach (Zombie zombie in zombies)
+            {
+                zombie.on = false;
+            }
+            foreach (Soldier soldier in soldiers)
+            {
+                soldier.on = false;
+            }
+            int[,,] cells = map;
+            for (int x = 0; x < cells.GetLength(0); x++)
+            {
+                for (int z = 0; z < cells.GetLength(2); z++)
+                {
+                    if (cells[x, 1, z] < 0 || cells[x, 1, z] >= 99)
+                    {
+                        cells[x, 1, z] = 0;
+                    }
+                }
+            }
+            Set("friends", 0);
+            Set("test_zombies", 1);
+        }
+
+        /// <summary>Puts the player at a world position, looking along -z.</summary>
+        public void Place(float x, float y, float z)
+        {
+            camera.cameraPosition = new Vector3(x, y, z);
+            camera.leftrightRot = 0;
+            camera.updownRot = 0;
+        }
+
         // Ways through the game
 
         /// <summary>A at the title splash, then waits for the content and the storage step.</summary>
@@ -240,7 +294,8 @@ namespace zombie_ops.Tests
             yield return Tap(Button.A);
             yield return Until(() => Get<int>("new_level") == 2);
             yield return Until(() => Get<int>("prevent_actions") == 0);
-            if (Get<bool>("help_screen"))
+            help_shown = Get<bool>("help_screen");
+            if (help_shown)
             {
                 yield return Tap(Button.A);
             }
