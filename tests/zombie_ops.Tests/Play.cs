@@ -177,10 +177,14 @@ namespace zombie_ops.Tests
             }
         }
 
-        /// <summary>The back buffer of the next frame drawn, read with GetPixel after a yield.</summary>
+        /// <summary>
+        /// The back buffer of a frame drawn after the game has updated once more, so what the script
+        /// has just set is in it. Read with GetPixel.
+        /// </summary>
         public IEnumerable Shot()
         {
             shot = null;
+            yield return null;
             want_shot = true;
             while (shot == null)
             {

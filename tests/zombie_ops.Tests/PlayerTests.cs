@@ -99,6 +99,24 @@ namespace zombie_ops.Tests
         }
 
         [Fact]
+        public void The_view_stops_short_of_straight_up_and_down()
+        {
+            Play.Run(Script);
+
+            IEnumerable Script(Play play)
+            {
+                yield return play.StartLevel(1);
+                play.Clear();
+                play.Stick(Axis.RightY, 1);
+                yield return play.Frames(70);
+                Assert.Equal(1.3f, play.camera.updownRot);
+                play.Stick(Axis.RightY, -1);
+                yield return play.Frames(120);
+                Assert.Equal(-1.3f, play.camera.updownRot);
+            }
+        }
+
+        [Fact]
         public void Boots_halve_the_energy_drain()
         {
             Play.Run(Script);

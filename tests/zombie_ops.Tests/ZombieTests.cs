@@ -68,6 +68,37 @@ namespace zombie_ops.Tests
             }
         }
 
+        [Fact]
+        public void A_zombie_walking_into_a_wall_steps_back_and_takes_a_detour()
+        {
+            Play.Run(Script);
+
+            IEnumerable Script(Play play)
+            {
+                yield return play.StartLevel(1);
+                play.Clear();
+                play.Place(36, 2, 36);
+                play.map[2, 1, 10] = -1;
+                yield return play.Frames(2);
+                Zombie walker = null;
+                foreach (Zombie zombie in play.zombies)
+                {
+                    if (zombie.on)
+                    {
+                        walker = zombie;
+                    }
+                }
+                // Heading straight into the outer wall at x 0.
+                walker.pos = new Vector2(1.6f, 20);
+                walker.target = new Vector2(-10, 20);
+                walker.leftrightRot = MathHelper.Pi;
+                walker.active = true;
+                yield return play.Until(() => walker.decision_timer > walker.max_decision_timer, 200);
+                Assert.True(walker.pos.X > 1.25f);
+                Assert.NotEqual(new Vector2(-10, 20), walker.target);
+            }
+        }
+
         /// <summary>
         /// Steps back until the zombie is two units ahead, then swings and waits for the swing to end.
         /// Cells x 17 to 19 hold no pillars, so the player has room to step back along x 36.
