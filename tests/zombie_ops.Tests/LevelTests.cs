@@ -90,13 +90,7 @@ namespace zombie_ops.Tests
         [Fact]
         public void Level_two_is_30_cells_wide_with_one_room_at_cell_10_10()
         {
-            string data = Play.NewFolder();
-            Directory.CreateDirectory(Path.Combine(data, "zombie_ops", "MZ"));
-            using (Stream stream = File.Create(Path.Combine(data, "zombie_ops", "MZ", "MZ")))
-            {
-                new XmlSerializer(typeof(Game1.SaveLevelData)).Serialize(stream, new Game1.SaveLevelData { level_info = 2 });
-            }
-            Play.Run(Script, data);
+            Play.Run(Script, Play.SavedAt(2));
 
             IEnumerable Script(Play play)
             {
@@ -122,7 +116,7 @@ namespace zombie_ops.Tests
         {
             string data = Play.NewFolder();
             Play.Run(Finish, data);
-            using (Stream stream = File.OpenRead(Path.Combine(data, "zombie_ops", "MZ", "MZ")))
+            using (Stream stream = File.OpenRead(Play.SaveFile(data)))
             {
                 Assert.Equal(2, ((Game1.SaveLevelData)new XmlSerializer(typeof(Game1.SaveLevelData)).Deserialize(stream)).level_info);
             }

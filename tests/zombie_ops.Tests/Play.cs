@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
@@ -91,6 +92,24 @@ namespace zombie_ops.Tests
             string folder = Path.Combine(Path.GetTempPath(), "zombie_ops_tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             return folder;
+        }
+
+        /// <summary>The save file in a storage folder: file MZ in container MZ.</summary>
+        public static string SaveFile(string data)
+        {
+            return Path.Combine(data, "zombie_ops", "MZ", "MZ");
+        }
+
+        /// <summary>A new storage folder holding a save of the given highest level.</summary>
+        public static string SavedAt(int level)
+        {
+            string data = NewFolder();
+            Directory.CreateDirectory(Path.GetDirectoryName(SaveFile(data)));
+            using (Stream stream = File.Create(SaveFile(data)))
+            {
+                new XmlSerializer(typeof(Game1.SaveLevelData)).Serialize(stream, new Game1.SaveLevelData { level_info = level });
+            }
+            return data;
         }
 
         public override void Update(GameTime gameTime)

@@ -1,6 +1,4 @@
 using System.Collections;
-using System.IO;
-using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Storage;
@@ -30,13 +28,7 @@ namespace zombie_ops.Tests
         [Fact]
         public void The_saved_highest_level_is_read_from_the_profiles_storage_at_start()
         {
-            string data = Play.NewFolder();
-            Directory.CreateDirectory(Path.Combine(data, "zombie_ops", "MZ"));
-            using (Stream stream = File.Create(Path.Combine(data, "zombie_ops", "MZ", "MZ")))
-            {
-                new XmlSerializer(typeof(Game1.SaveLevelData)).Serialize(stream, new Game1.SaveLevelData { level_info = 4 });
-            }
-            Play.Run(Script, data);
+            Play.Run(Script, Play.SavedAt(4));
 
             IEnumerable Script(Play play)
             {
