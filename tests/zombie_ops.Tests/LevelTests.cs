@@ -99,13 +99,11 @@ namespace zombie_ops.Tests
                 int[,,] map = play.map;
                 Assert.Equal(30, map.GetLength(0));
                 Assert.Equal(30, map.GetLength(2));
-                // Every room type floors at least its first 7 x 7 cells with 5.
+                // Every room type floors at least 7 x 7 cells with 5; type 4 turns all but the edge back to 1.
                 for (int i = 10; i < 17; i++)
                 {
-                    for (int j = 10; j < 17; j++)
-                    {
-                        Assert.Equal(5, map[i, 0, j]);
-                    }
+                    Assert.Equal(5, map[i, 0, 10]);
+                    Assert.Equal(5, map[10, 0, i]);
                 }
                 Assert.Equal(1, map[5, 0, 5]);
             }

@@ -256,7 +256,17 @@ namespace zombie_ops.Tests
                 }
                 play.Clear();
                 play.Place(36, 2, 36);
-                play.map[10, 1, 10] = 0;
+                // Open ground around cell 10,10, where a survivor is set down.
+                for (int x = 4; x < 16; x++)
+                {
+                    for (int z = 4; z < 16; z++)
+                    {
+                        for (int y = 1; y < 4; y++)
+                        {
+                            play.map[x, y, z] = 0;
+                        }
+                    }
+                }
                 play.map[10, 1, 10] = 100;
                 play.Set("friends", 1);
                 yield return play.Frames(2);
