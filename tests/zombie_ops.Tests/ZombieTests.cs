@@ -80,14 +80,7 @@ namespace zombie_ops.Tests
                 play.Place(36, 2, 36);
                 play.map[2, 1, 10] = -1;
                 yield return play.Frames(2);
-                Zombie walker = null;
-                foreach (Zombie zombie in play.zombies)
-                {
-                    if (zombie.on)
-                    {
-                        walker = zombie;
-                    }
-                }
+                Zombie walker = First(play);
                 // Heading straight into the outer wall at x 0.
                 walker.pos = new Vector2(1.6f, 20);
                 walker.target = new Vector2(-10, 20);
