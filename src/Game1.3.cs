@@ -774,14 +774,15 @@ namespace zombie_ops
 
                 // Five friendly survivors (100) go on empty layer-1 cells. The border holds walls,
                 // so a draw can land inside the range but is re-rolled until it finds an empty
-                // cell. This only ends if empty cells exist.
+                // cell; on level 1 the player start and the two fixed loot cells are re-rolled too.
+                // This only ends if empty cells exist.
                 friends = 0;
                 for (int i = 0; i < 5; i++)
                 {
                     int rand_x = random.Next(1, max_x);
                     int rand_z = random.Next(1, max_z);
 
-                    while(this.map[rand_x, 1, rand_z] != 0)
+                    while(this.map[rand_x, 1, rand_z] != 0 || (this.level == 1 && ((rand_x == 18 && rand_z == 18) || (rand_x == 10 && rand_z == 10) || (rand_x == 17 && rand_z == 16))))
                     {
                         rand_x = random.Next(1, max_x);
                         rand_z = random.Next(1, max_z);

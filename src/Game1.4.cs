@@ -2530,7 +2530,7 @@ namespace zombie_ops
                                                 // zombies in the same frame.
                                                 if (found)
                                                 {
-                                                    break;
+                                                    continue;
                                                 }
                                                 for (int j = 0; j < zombie_length; j++)
                                                 {

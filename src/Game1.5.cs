@@ -262,12 +262,14 @@ namespace zombie_ops
                         // back later.
                         if (zombies[a].pos.X >= camera.cameraPosition.X + (range * 2) || zombies[a].pos.X <= camera.cameraPosition.X - (range * 2) || zombies[a].pos.Y >= camera.cameraPosition.Z + (range * 2) || zombies[a].pos.Y <= camera.cameraPosition.Z - (range * 2))
                         {
-                            // A position outside the world is snapped to (2,2) before it is
-                            // stored.
+                            // A position outside the world is snapped to (2,2), cell 1,1, before it
+                            // is stored.
                             if (zombies[a].pos.X < 0 || zombies[a].pos.X > max_x * 2 || zombies[a].pos.Y < 0 || zombies[a].pos.Y > max_z * 2)
                             {
                                 zombies[a].pos.X = 2;
                                 zombies[a].pos.Y = 2;
+                                x = 1;
+                                z = 1;
                             }
 
                             bool empty = false;
@@ -459,29 +461,29 @@ namespace zombie_ops
                         }
                     }
                 }
+            }
 
-                // Chase music starts when at least five zombies target the player and
-                // spotted_timer is zero. It stops only when none do, the timer has run out and
-                // chase music is playing. This check sits inside the zombie loop, so it runs once
-                // for each slot.
-                if (spotted_count >= 5 && spotted_timer == 0)
+            // Chase music starts when at least five zombies target the player and
+            // spotted_timer is zero. It stops only when none do, the timer has run out and
+            // chase music is playing. This check runs after the zombie loop, on the full
+            // count.
+            if (spotted_count >= 5 && spotted_timer == 0)
+            {
+                if (new_music == 0)
                 {
-                    if (new_music == 0)
-                    {
-                        spotted_timer = max_spotted_timer;
+                    spotted_timer = max_spotted_timer;
 
-                        switch_music = true;
-                        new_music = 1;
-                    }
+                    switch_music = true;
+                    new_music = 1;
                 }
+            }
 
-                else
+            else
+            {
+                if (spotted_count == 0 && spotted_timer == 0 && new_music == 1)
                 {
-                    if (spotted_count == 0 && spotted_timer == 0 && new_music == 1)
-                    {
-                        switch_music = true;
-                        new_music = 0;
-                    }
+                    switch_music = true;
+                    new_music = 0;
                 }
             }
         }

@@ -476,7 +476,7 @@ namespace zombie_ops
                                                 Vector3 throw_upVector = new Vector3(0, 1, 0);
                                                 Vector3 throw_off = Vector3.Transform(throw_where, throw_orientation);
 
-                                                DrawModel(shuriken, (Matrix.Identity * Matrix.CreateRotationX(camera.updownRot + (-1.55f - 0.22f)) * Matrix.CreateRotationX(camera.updownRot) * Matrix.CreateRotationY(camera.leftrightRot) * Matrix.CreateTranslation(new Vector3(camera.cameraPosition.X + throw_off.X, camera.cameraPosition.Y + throw_off.Y, camera.cameraPosition.Z + throw_off.Z))), camera.view, camera.projection, shuriken_image, 1);
+                                                DrawModel(shuriken, (Matrix.Identity * Matrix.CreateRotationX(camera.updownRot + (-1.55f - 0.22f)) * Matrix.CreateRotationY(camera.leftrightRot) * Matrix.CreateTranslation(new Vector3(camera.cameraPosition.X + throw_off.X, camera.cameraPosition.Y + throw_off.Y, camera.cameraPosition.Z + throw_off.Z))), camera.view, camera.projection, shuriken_image, 1);
                                             }
                                         }
 
@@ -534,7 +534,7 @@ namespace zombie_ops
 
                                         if (bullets[i].type == "Shuriken")
                                         {
-                                            DrawModel(shuriken, (Matrix.Identity * Matrix.CreateRotationY(bullets[i].updownRot - 1.6f) * Matrix.CreateRotationY(bullets[i].leftrightRot) * Matrix.CreateTranslation(new Vector3(bullets[i].pos.X, bullets[i].pos.Y, bullets[i].pos.Z))), camera.view, camera.projection, shuriken_image, 1);
+                                            DrawModel(shuriken, (Matrix.Identity * Matrix.CreateRotationX(bullets[i].updownRot - 1.6f) * Matrix.CreateRotationY(bullets[i].leftrightRot) * Matrix.CreateTranslation(new Vector3(bullets[i].pos.X, bullets[i].pos.Y, bullets[i].pos.Z))), camera.view, camera.projection, shuriken_image, 1);
                                         }
 
                                         if (bullets[i].type == "Javelin")

@@ -44,10 +44,6 @@ namespace zombie_ops
 
         void DrawModel(Model model, Matrix world, Matrix view, Matrix projection, Texture2D model_texture, float scale)
         {
-            // Scale is applied again at line 74, so a scale above 1 ends up squared, e.g. 2 gives
-            // 4; a scale of 1 or less is applied only once.
-            if (scale > 1.0f) world *= Matrix.CreateScale(scale);
-
             foreach (ModelMesh mesh in model.Meshes)
             {
                 // The cast assumes every mesh effect is a BasicEffect; any other effect type

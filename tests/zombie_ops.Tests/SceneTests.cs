@@ -28,6 +28,12 @@ namespace zombie_ops.Tests
                 play.map[17, 1, 17] = -1;
                 yield return play.Until(() => MediaPlayer.Queue.ActiveSong == songs[1], 20);
 
+                // While any zombie still sees the player, the battle song stays after its timer runs out.
+                play.zombies[0].on = false;
+                play.Set("spotted_timer", 1);
+                yield return play.Frames(5);
+                Assert.Same(songs[1], MediaPlayer.Queue.ActiveSong);
+
                 // Once no zombie sees the player and the battle timer has run out, the calm song returns.
                 play.Clear();
                 play.Set("spotted_timer", 1);

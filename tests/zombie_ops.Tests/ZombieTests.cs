@@ -90,6 +90,10 @@ namespace zombie_ops.Tests
                 yield return play.Until(() => walker.decision_timer > walker.max_decision_timer, 200);
                 Assert.True(walker.pos.X > 1.25f);
                 Assert.NotEqual(new Vector2(-10, 20), walker.target);
+                // Out of the world and out of range, it is put back at cell 1,1 to be stored.
+                walker.pos = new Vector2(-20, -20);
+                yield return play.Frames(2);
+                Assert.True(Vector2.Distance(walker.pos, new Vector2(2, 2)) < 1);
             }
         }
 
@@ -230,6 +234,9 @@ namespace zombie_ops.Tests
                 Assert.Equal("Bolt", bolt.type);
                 Assert.Equal(4, counts[2, 0]);
                 float z = bolt.pos.Z;
+                // A rock ahead of it in the list hits a wall; the bolt still flies on that frame.
+                play.map[16, 1, 18] = 4;
+                play.Get<System.Collections.Generic.List<Bullet>>("bullets").Insert(0, new Bullet(new Vector3(32, 2, 36), 0, 0, "Rock"));
                 yield return play.Frames(1);
                 Assert.True(bolt.pos.Z < z);
             }
@@ -243,8 +250,7 @@ namespace zombie_ops.Tests
             IEnumerable Script(Play play)
             {
                 yield return play.StartLevel(1);
-                // Level 1's two fixed crates may cover a survivor drawn under them; every survivor
-                // cell left on the map has become a soldier.
+                // Every survivor cell on the map has become a soldier.
                 Assert.Equal(5, play.Get<int>("friends"));
                 Assert.DoesNotContain(play.map.Cast<int>(), cell => cell > 99);
                 Assert.Contains(play.soldiers, each => each.on);
