@@ -364,7 +364,7 @@ namespace zombie_ops {
                 container.DeleteFile("MZ");
             }
 
-            // Save is a struct (Game1.7.cs), so it holds a value even before any file was read.
+            // Save is a struct (Game1.Models.cs), so it holds a value even before any file was read.
             Save.level_info = this.highest_level;
 
             // Create the file.
