@@ -249,11 +249,8 @@ namespace zombie_ops
         public override void Update(GameTime gameTime)
         {
             GamePadState currentState = GamePad.GetState(which);
-            float leftrightRotLarger = 0;
-            float updownRotLarger = 0;
-
-            leftrightRotLarger = currentState.ThumbSticks.Right.X;
-            updownRotLarger = -currentState.ThumbSticks.Right.Y;
+            float leftrightRotLarger = currentState.ThumbSticks.Right.X;
+            float updownRotLarger = -currentState.ThumbSticks.Right.Y;
 
             // inverted flips the Y-axis look direction.
             if(inverted)updownRotLarger *= -1;

@@ -374,7 +374,7 @@ namespace zombie_ops
                                     // The search marker spins by rotatey and rises 0.01 per unit
                                     // of search_time above search_spot, starting 0.3 higher. For
                                     // example search_time 50 lifts it 0.8.
-                                    DrawModel(ybutton, (Matrix.Identity * Matrix.CreateRotationY(rotatey) * Matrix.CreateTranslation(new Vector3(search_spot.X, search_spot.Y + 0.3f + (((float)search_time) * 0.01f), search_spot.Z))), camera.view, camera.projection, ybutton_image, 1);
+                                    DrawModel(ybutton, (Matrix.Identity * Matrix.CreateRotationY(rotatey) * Matrix.CreateTranslation(new Vector3(search_spot.X, search_spot.Y + 0.3f + (search_time * 0.01f), search_spot.Z))), camera.view, camera.projection, ybutton_image, 1);
                                 }
 
                                 if (camera.active)
@@ -386,9 +386,7 @@ namespace zombie_ops
                                         // turns. hands_updownRot and hands_leftrightRot only add
                                         // sway to the model's own rotation, not to its position.
                                         Matrix hands_orientation = Matrix.CreateRotationX(camera.updownRot) * Matrix.CreateRotationY(camera.leftrightRot);
-                                        Vector3 hands_where = new Vector3(hands.X, hands.Y, hands.Z);
-                                        Vector3 hands_upVector = new Vector3(0, 1, 0);
-                                        Vector3 hands_off = Vector3.Transform(hands_where, hands_orientation);
+                                        Vector3 hands_off = Vector3.Transform(hands, hands_orientation);
 
                                         // Weapons are matched by exact name. A weapon string that
                                         // matches none of these draws no held model.
@@ -451,7 +449,6 @@ namespace zombie_ops
                                                 // slightly up and forward. The extra -1.77 rad about
                                                 // X lays it along the view direction.
                                                 Vector3 throw_where = new Vector3(0.5f, 0.25f, -0.5f);
-                                                Vector3 throw_upVector = new Vector3(0, 1, 0);
                                                 Vector3 throw_off = Vector3.Transform(throw_where, throw_orientation);
 
                                                 DrawModel(javelin, (Matrix.Identity * Matrix.CreateRotationX(camera.updownRot + (-1.55f - 0.22f)) * Matrix.CreateRotationY(camera.leftrightRot) * Matrix.CreateTranslation(new Vector3(camera.cameraPosition.X + throw_off.X, camera.cameraPosition.Y + throw_off.Y, camera.cameraPosition.Z + throw_off.Z))), camera.view, camera.projection, javelin_image, 1);
@@ -463,7 +460,6 @@ namespace zombie_ops
                                                 // The rock sits 2 units ahead and 0.5 below the eye,
                                                 // on the view axis.
                                                 Vector3 throw_where = new Vector3(0, -0.5f, -2f);
-                                                Vector3 throw_upVector = new Vector3(0, 1, 0);
                                                 Vector3 throw_off = Vector3.Transform(throw_where, throw_orientation);
 
                                                 DrawModel(rock, (Matrix.Identity * Matrix.CreateRotationX(camera.updownRot) * Matrix.CreateRotationY(camera.leftrightRot) * Matrix.CreateTranslation(new Vector3(camera.cameraPosition.X + throw_off.X, camera.cameraPosition.Y + throw_off.Y, camera.cameraPosition.Z + throw_off.Z))), camera.view, camera.projection, rock_image, 1);
@@ -473,7 +469,6 @@ namespace zombie_ops
                                             {
                                                 Matrix throw_orientation = Matrix.CreateRotationX(camera.updownRot) * Matrix.CreateRotationY(camera.leftrightRot);
                                                 Vector3 throw_where = new Vector3(0.3f, 0.15f, -0.5f);
-                                                Vector3 throw_upVector = new Vector3(0, 1, 0);
                                                 Vector3 throw_off = Vector3.Transform(throw_where, throw_orientation);
 
                                                 DrawModel(shuriken, (Matrix.Identity * Matrix.CreateRotationX(camera.updownRot + (-1.55f - 0.22f)) * Matrix.CreateRotationY(camera.leftrightRot) * Matrix.CreateTranslation(new Vector3(camera.cameraPosition.X + throw_off.X, camera.cameraPosition.Y + throw_off.Y, camera.cameraPosition.Z + throw_off.Z))), camera.view, camera.projection, shuriken_image, 1);
@@ -485,9 +480,8 @@ namespace zombie_ops
                                         {
                                             Matrix throw_orientation = Matrix.CreateRotationX(camera.updownRot) * Matrix.CreateRotationY(camera.leftrightRot);
                                             // Food and bandage are shown 2 units straight ahead of
-                                            // the eye. The up vectors here are not used.
+                                            // the eye.
                                             Vector3 throw_where = new Vector3(0, 0, -2f);
-                                            Vector3 throw_upVector = new Vector3(0, -0.5f, 0);
                                             Vector3 throw_off = Vector3.Transform(throw_where, throw_orientation);
 
                                             DrawModel(food, (Matrix.Identity * Matrix.CreateRotationX(camera.updownRot) * Matrix.CreateRotationY(camera.leftrightRot) * Matrix.CreateTranslation(new Vector3(camera.cameraPosition.X + throw_off.X, camera.cameraPosition.Y + throw_off.Y, camera.cameraPosition.Z + throw_off.Z))), camera.view, camera.projection, food_image, 1);
@@ -497,7 +491,6 @@ namespace zombie_ops
                                         {
                                             Matrix throw_orientation = Matrix.CreateRotationX(camera.updownRot) * Matrix.CreateRotationY(camera.leftrightRot);
                                             Vector3 throw_where = new Vector3(0, 0, -2f);
-                                            Vector3 throw_upVector = new Vector3(0, -0.5f, 0);
                                             Vector3 throw_off = Vector3.Transform(throw_where, throw_orientation);
 
                                             DrawModel(bandage, (Matrix.Identity  * Matrix.CreateRotationX(camera.updownRot) * Matrix.CreateRotationY(camera.leftrightRot) * Matrix.CreateTranslation(new Vector3(camera.cameraPosition.X + throw_off.X, camera.cameraPosition.Y + throw_off.Y, camera.cameraPosition.Z + throw_off.Z))), camera.view, camera.projection, bandage_image, 1);

@@ -1105,13 +1105,10 @@ namespace zombie_ops
         {
             if (talk_timer == 0)
             {
-                // A new Random is seeded from the system clock on each call, so calls close
-                // together in time can pick the same sound.
+                // Each call makes a Random of its own.
                 Random random = new Random();
 
-                int randomnumber = 0;
-                randomnumber = random.Next(start, end + 1);
-                sounds[randomnumber].Play();
+                sounds[random.Next(start, end + 1)].Play();
 
                 talk_timer = talk_max;
             }
@@ -1124,9 +1121,7 @@ namespace zombie_ops
         {
             Random random = new Random();
 
-            int randomnumber = 0;
-            randomnumber = random.Next(start, end + 1);
-            sounds[randomnumber].Play();
+            sounds[random.Next(start, end + 1)].Play();
         }
 
     }

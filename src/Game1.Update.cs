@@ -1106,8 +1106,7 @@ namespace zombie_ops
                                                         else
                                                         {
                                                             Random_Speach(39, 41);
-                                                            Loot_Item li = new Loot_Item(new Vector3(search_spot.X, search_spot.Y, search_spot.Z), loot, q);
-                                                            loot_items.Add(li);
+                                                            loot_items.Add(new Loot_Item(new Vector3(search_spot.X, search_spot.Y, search_spot.Z), loot, q));
                                                         }
                                                     }
                                                     else
@@ -1544,12 +1543,9 @@ namespace zombie_ops
                                                                     // and then its yaw, so the bolt starts at the
                                                                     // weapon's place in world space.
                                                                     Matrix rotation1 = Matrix.CreateRotationX(camera.updownRot) * Matrix.CreateRotationY(camera.leftrightRot);
-                                                                    Vector3 hands_p = hands;
-                                                                    Vector3 hands_f = new Vector3(0, 1, 0);
-                                                                    Vector3 hands_t = Vector3.Transform(hands_p, rotation1);
-                                                                    Bullet b = new Bullet(camera.cameraPosition + hands_t, camera.leftrightRot,
-                                                                    camera.updownRot, "Bolt");
-                                                                    bullets.Add(b);
+                                                                    Vector3 hands_t = Vector3.Transform(hands, rotation1);
+                                                                    bullets.Add(new Bullet(camera.cameraPosition + hands_t, camera.leftrightRot,
+                                                                    camera.updownRot, "Bolt"));
                                                                     items_count[i, j]--;
 
                                                                     // A quiver is removed once its last bolt is gone.
@@ -1606,12 +1602,9 @@ namespace zombie_ops
                                                                 if (items[i, j] == "Quiver")
                                                                 {
                                                                     Matrix rotation1 = Matrix.CreateRotationX(camera.updownRot) * Matrix.CreateRotationY(camera.leftrightRot);
-                                                                    Vector3 hands_p = hands;
-                                                                    Vector3 hands_f = new Vector3(0, 1, 0);
-                                                                    Vector3 hands_t = Vector3.Transform(hands_p, rotation1);
-                                                                    Bullet b = new Bullet(camera.cameraPosition + hands_t, camera.leftrightRot,
-                                                                    camera.updownRot, "Bolt");
-                                                                    bullets.Add(b);
+                                                                    Vector3 hands_t = Vector3.Transform(hands, rotation1);
+                                                                    bullets.Add(new Bullet(camera.cameraPosition + hands_t, camera.leftrightRot,
+                                                                    camera.updownRot, "Bolt"));
                                                                     items_count[i, j]--;
 
                                                                     if (items_count[i, j] <= 0)
@@ -1747,29 +1740,23 @@ namespace zombie_ops
                                                                 // turned into world space by the camera's pitch and
                                                                 // yaw. The rock spawns 2 units straight ahead.
                                                                 Vector3 hands_p = new Vector3(.5f, 0.25f, -.5f);
-                                                                Vector3 hands_f = new Vector3(0, 1, 0);
                                                                 Vector3 hands_t = Vector3.Transform(hands_p, rotation);
-                                                                Bullet b = new Bullet(camera.cameraPosition + hands_t, camera.leftrightRot,
-                                                                camera.updownRot, "Javelin");
-                                                                bullets.Add(b);
+                                                                bullets.Add(new Bullet(camera.cameraPosition + hands_t, camera.leftrightRot,
+                                                                camera.updownRot, "Javelin"));
                                                                 break;
                                                             case "Shuriken":
                                                                 Matrix rotation1 = Matrix.CreateRotationX(camera.updownRot) * Matrix.CreateRotationY(camera.leftrightRot);
                                                                 Vector3 hands_p1 = new Vector3(.3f, 0.15f, -.5f);
-                                                                Vector3 hands_f1 = new Vector3(0, 1, 0);
                                                                 Vector3 hands_t1 = Vector3.Transform(hands_p1, rotation1);
-                                                                Bullet b1 = new Bullet(camera.cameraPosition + hands_t1, camera.leftrightRot,
-                                                                camera.updownRot, "Shuriken");
-                                                                bullets.Add(b1);
+                                                                bullets.Add(new Bullet(camera.cameraPosition + hands_t1, camera.leftrightRot,
+                                                                camera.updownRot, "Shuriken"));
                                                                 break;
                                                             case "Rock":
                                                                 Matrix rotation2 = Matrix.CreateRotationX(camera.updownRot) * Matrix.CreateRotationY(camera.leftrightRot);
                                                                 Vector3 hands_p2 = new Vector3(0, 0, -2);
-                                                                Vector3 hands_f2 = new Vector3(0, 1, 0);
                                                                 Vector3 hands_t2 = Vector3.Transform(hands_p2, rotation2);
-                                                                Bullet b2 = new Bullet(camera.cameraPosition + hands_t2, camera.leftrightRot,
-                                                                camera.updownRot, "Rock");
-                                                                bullets.Add(b2);
+                                                                bullets.Add(new Bullet(camera.cameraPosition + hands_t2, camera.leftrightRot,
+                                                                camera.updownRot, "Rock"));
                                                                 break;
                                                             case "Food":
                                                                 // Eating at full energy gives the item back by
@@ -2424,9 +2411,7 @@ namespace zombie_ops
                                         if (attacking)
                                         {
                                             Matrix rotation1 = Matrix.CreateRotationX(camera.updownRot) * Matrix.CreateRotationY(camera.leftrightRot);
-                                            Vector3 hands_p = hands;
-                                            Vector3 hands_f = new Vector3(0, 1, 0);
-                                            Vector3 hands_t = Vector3.Transform(hands_p, rotation1);
+                                            Vector3 hands_t = Vector3.Transform(hands, rotation1);
                                             zombie_ai(hands_t);
                                         }
                                         else
@@ -2485,17 +2470,17 @@ namespace zombie_ops
                                                                 {
                                                                     // A cell's box reaches 1.25 vertically and 1
                                                                     // horizontally from its centre at index * 2.
-                                                                    if (bullets[i].pos.Y >= (float)y * 2 - 1.25)
+                                                                    if (bullets[i].pos.Y >= y * 2 - 1.25)
                                                                     {
-                                                                        if (bullets[i].pos.Y <= (float)y * 2 + 1.25)
+                                                                        if (bullets[i].pos.Y <= y * 2 + 1.25)
                                                                         {
-                                                                            if (bullets[i].pos.X >= (float)x * 2 - 1)
+                                                                            if (bullets[i].pos.X >= x * 2 - 1)
                                                                             {
-                                                                                if (bullets[i].pos.X <= (float)x * 2 + 1)
+                                                                                if (bullets[i].pos.X <= x * 2 + 1)
                                                                                 {
-                                                                                    if (bullets[i].pos.Z >= (float)z * 2 - 1)
+                                                                                    if (bullets[i].pos.Z >= z * 2 - 1)
                                                                                     {
-                                                                                        if (bullets[i].pos.Z <= (float)z * 2 + 1)
+                                                                                        if (bullets[i].pos.Z <= z * 2 + 1)
                                                                                         {
                                                                                             sounds[26].Play();
                                                                                             // Shurikens hit silently: only other bullets make a
@@ -2802,13 +2787,13 @@ namespace zombie_ops
                                                                                     || soldiers[i].pos.X > max_x * 2
                                                                                     || soldiers[i].pos.Y > max_z * 2)
                                                                                 {
-                                                                                    if (temp2.X >= (float)x * 2 - 1.25)
+                                                                                    if (temp2.X >= x * 2 - 1.25)
                                                                                     {
-                                                                                        if (temp2.X <= (float)x * 2 + 1.25)
+                                                                                        if (temp2.X <= x * 2 + 1.25)
                                                                                         {
-                                                                                            if (temp2.Z >= (float)z * 2 - 1.25)
+                                                                                            if (temp2.Z >= z * 2 - 1.25)
                                                                                             {
-                                                                                                if (temp2.Z <= (float)z * 2 + 1.25)
+                                                                                                if (temp2.Z <= z * 2 + 1.25)
                                                                                                 {
                                                                                                     // When blocked, the soldier backs off along its
                                                                                                     // target direction, waits 20 frames longer than its
@@ -2824,13 +2809,13 @@ namespace zombie_ops
                                                                                                     // turns toward the new target and keeps moving only
                                                                                                     // if that step is clear. If it is still blocked, it
                                                                                                     // stays turned away until a later frame.
-                                                                                                    if (temp2.X >= (float)x * 2 - 1.25)
+                                                                                                    if (temp2.X >= x * 2 - 1.25)
                                                                                                     {
-                                                                                                        if (temp2.X <= (float)x * 2 + 1.25)
+                                                                                                        if (temp2.X <= x * 2 + 1.25)
                                                                                                         {
-                                                                                                            if (temp2.Z >= (float)z * 2 - 1.25)
+                                                                                                            if (temp2.Z >= z * 2 - 1.25)
                                                                                                             {
-                                                                                                                if (temp2.Z <= (float)z * 2 + 1.25)
+                                                                                                                if (temp2.Z <= z * 2 + 1.25)
                                                                                                                 {
                                                                                                                 }
                                                                                                                 else
