@@ -109,7 +109,7 @@ namespace zombie_ops
 
                             if (friends > 0)
                             {
-                                for (int b = 0; b < 5; b++)
+                                for (int b = 0; b < soldier_length; b++)
                                 {
                                     if (soldiers[b].on == true)
                                     {
@@ -197,9 +197,8 @@ namespace zombie_ops
                                 zombies[a].speed = 0.01f;
 
                                 // An idle zombie walks toward the first live noise whose square
-                                // range covers it. The loop reads only the first five stimuli
-                                // slots.
-                                for (int b = 0; b < 5; b++)
+                                // range covers it.
+                                for (int b = 0; b < stimuli.Length; b++)
                                 {
                                     if (stimuli_range[b] != 0)
                                     {

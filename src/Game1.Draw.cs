@@ -162,7 +162,7 @@ namespace zombie_ops
                                     // whatever the camera height. Horizontally the window runs
                                     // from range + 1 cells before the camera cell to range + 1
                                     // cells after it.
-                                    for (int y = 0; y < 4; y++)
+                                    for (int y = 0; y < max_y; y++)
                                     {
                                         for (int z = camera_z - (range + 1); z < camera_z + range + 2; z++)
                                         {
@@ -543,7 +543,7 @@ namespace zombie_ops
                                 //draw soldiers
                                 if (friends > 0)
                                 {
-                                    for (int i = 0; i < 5; i++)
+                                    for (int i = 0; i < soldier_length; i++)
                                     {
                                         if (soldiers[i].on)
                                         {
@@ -717,7 +717,7 @@ namespace zombie_ops
 
                                     // Soldiers are marked after zombies, so a soldier sharing a
                                     // cell with a zombie shows blue instead of red.
-                                    for (int i = 0; i < 5; i++)
+                                    for (int i = 0; i < soldier_length; i++)
                                     {
                                         if (soldiers[i].on)
                                         {

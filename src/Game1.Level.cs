@@ -119,7 +119,7 @@ namespace zombie_ops
                 zombies[i].on = false;
             }
             bullets.Clear();
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < soldier_length; i++)
             {
                 soldiers[i].on = false;
             }
@@ -365,7 +365,7 @@ namespace zombie_ops
                         {
                             for (int j = room_y_start; j < room_y_end; j++)
                             {
-                                for (int k = 1; k < 4; k++)
+                                for (int k = 1; k < max_y; k++)
                                 {
                                     this.map[i, k, j] = 0;
                                 }
@@ -1046,24 +1046,24 @@ namespace zombie_ops
         }
 
         /// <summary>
-        /// The soldier pool is fixed at five entries, matching the loops in add_soldier and
-        /// level_reset.
+        /// The soldier pool is fixed at soldier_length entries, matching the loops in add_soldier
+        /// and level_reset.
         /// </summary>
         public void new_soldiers()
         {
-            for(int i = 0; i < 5; i+=1)
+            for(int i = 0; i < soldier_length; i+=1)
             {
                 soldiers[i] = new Soldier(new Vector2(0, 0), 0, false, i);
             }
         }
 
         /// <summary>
-        /// Takes the first free soldier slot. If all five are on, the call does nothing and nothing
-        /// is counted.
+        /// Takes the first free soldier slot. If all are on, the call does nothing and nothing is
+        /// counted.
         /// </summary>
         public void add_soldier(Vector2 pos)
         {
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < soldier_length; i++)
             {
                 if (!soldiers[i].on)
                 {

@@ -2603,7 +2603,7 @@ namespace zombie_ops
                                         // active ones and skips the block when it is 0.
                                         if (friends > 0)
                                         {
-                                            for (int i = 0; i < 5; i++)
+                                            for (int i = 0; i < soldier_length; i++)
                                             {
                                                 if (soldiers[i].on)
                                                 {
