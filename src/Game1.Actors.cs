@@ -454,7 +454,7 @@ namespace zombie_ops
                         if (zombies[a].dead_time <= 0)
                         {
                             // The zombie slot is freed once its body has finished its death time.
-                            test_zombies--;
+                            zombies_left--;
 
                             zombies[a].on = false;
                         }

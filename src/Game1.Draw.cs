@@ -15,19 +15,20 @@ namespace zombie_ops
         {
             GraphicsDevice.Clear(Color.Black);
 
-            // Draw only moves memory from 0 to 1 and never sets it to 2. The title menu below
-            // keeps showing "Accessing Storage" until something else raises memory to 2 or more.
-            if (memory < 2)
+            // Draw only moves storage_state from 0 to 1 and never sets it to 2. The title menu
+            // below keeps showing "Accessing Storage" until something else raises storage_state to
+            // 2 or more.
+            if (storage_state < 2)
             {
-                if (memory == 0)
+                if (storage_state == 0)
                 {
-                    memory = 1;
+                    storage_state = 1;
                 }
             }
 
-            // Until thePlayer is set, only the splash text is drawn, and no map, menu or storage
-            // state is read.
-            if (!thePlayer)
+            // Until player_chosen is set, only the splash text is drawn, and no map, menu or
+            // storage state is read.
+            if (!player_chosen)
             {
                 spriteBatch.Begin();
                 spriteBatch.DrawString(title_font, "Medieval Zombies", new Vector2(100, 40), Color.Orange);
@@ -36,9 +37,9 @@ namespace zombie_ops
             }
             else
             {
-                // Same pattern as memory: Draw moves loading from 0 to 1, and the world is reached
-                // only after loading is raised to 2 or more elsewhere. At least one "Loading
-                // Assets..." frame is drawn after loading first becomes 0.
+                // Same pattern as storage_state: Draw moves loading from 0 to 1, and the world is
+                // reached only after loading is raised to 2 or more elsewhere. At least one
+                // "Loading Assets..." frame is drawn after loading first becomes 0.
                 if (loading < 2)
                 {
                     if (loading == 0)
@@ -73,9 +74,9 @@ namespace zombie_ops
 
                         if (title_menu)
                         {
-                            // The storage message takes the place of the menu while memory is 0 or
-                            // 1, so the menu never appears before memory reaches 2.
-                            if (memory < 2)
+                            // The storage message takes the place of the menu while storage_state
+                            // is 0 or 1, so the menu never appears before storage_state reaches 2.
+                            if (storage_state < 2)
                             {
                                 spriteBatch.Begin();
                                 spriteBatch.DrawString(title_font, "Accessing Storage", new Vector2(75, 150), Color.Red);
@@ -803,7 +804,7 @@ namespace zombie_ops
                                     if (level > 0)
                                     {
                                         spriteBatch.DrawString(font, "Level: " + level, new Vector2(475, 50), Color.White);
-                                        spriteBatch.DrawString(font, "Zombies: " + test_zombies, new Vector2(475, 75), Color.Green);
+                                        spriteBatch.DrawString(font, "Zombies: " + zombies_left, new Vector2(475, 75), Color.Green);
                                     }
 
                                     if(friends > 0)
@@ -1164,10 +1165,10 @@ namespace zombie_ops
                                     spriteBatch.End();
                                 }
 
-                                // The level counts as complete on levels above 0 once test_zombies
+                                // The level counts as complete on levels above 0 once zombies_left
                                 // is 0, or on level 0 once the camera passes Z 28. This message is
                                 // checked first and hides the death message.
-                                if ((test_zombies == 0 && level > 0) || (level == 0 && (camera.cameraPosition.Z > 28)))
+                                if ((zombies_left == 0 && level > 0) || (level == 0 && (camera.cameraPosition.Z > 28)))
                                 {
                                     spriteBatch.Begin();
                                     spriteBatch.DrawString(title_font, "Level " + level + " Complete", new Vector2(100, 150), Color.White);

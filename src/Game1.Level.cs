@@ -824,10 +824,10 @@ namespace zombie_ops
                 camera.cameraPosition.Y = 2;
                 camera.cameraPosition.Z = round2 * 2;
 
-                // -1 marks a zombie spawn cell, and test_zombies counts the marks. Roughly one
+                // -1 marks a zombie spawn cell, and zombies_left counts the marks. Roughly one
                 // empty layer-1 cell in ten gets one below level 4, and one in five from level 4
                 // on.
-                test_zombies = 0;
+                zombies_left = 0;
 
                 for (int i = 0; i < max_x; i++)
                 {
@@ -841,7 +841,7 @@ namespace zombie_ops
                                 if (random.Next(0, 10) == 1)
                                 {
                                     map[i, 1, j] = -1;
-                                    test_zombies++;
+                                    zombies_left++;
                                 }
                             }
                             else
@@ -849,7 +849,7 @@ namespace zombie_ops
                                 if (random.Next(0, 5) == 1)
                                 {
                                     map[i, 1, j] = -1;
-                                    test_zombies++;
+                                    zombies_left++;
                                 }
                             }
                         }
@@ -859,7 +859,7 @@ namespace zombie_ops
 
                 // This clears zombie marks in the 20 x 20 square from start - 10 to start + 9 on
                 // each axis, so nothing spawns right beside the player. Each removed mark is
-                // subtracted, which keeps test_zombies equal to the marks that remain.
+                // subtracted, which keeps zombies_left equal to the marks that remain.
                 for (int i = round - 10; i < round + 10; i++)
                 {
                     for (int j = round2 - 10; j < round2 + 10; j++)
@@ -870,7 +870,7 @@ namespace zombie_ops
                             {
                                 {
                                     map[i, 1, j] = 0;
-                                    test_zombies -= 1;
+                                    zombies_left -= 1;
                                 }
                             }
                         }
@@ -1037,11 +1037,11 @@ namespace zombie_ops
                     break;
                 }
             }
-            // With the pool full, the zombie is dropped and test_zombies is lowered so the count
+            // With the pool full, the zombie is dropped and zombies_left is lowered so the count
             // matches the zombies actually placed.
             if(!added)
             {
-                test_zombies--;
+                zombies_left--;
             }
         }
 

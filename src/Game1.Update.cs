@@ -54,7 +54,7 @@ namespace zombie_ops
             // and so never save or load.
             if (loading >= 2)
             {
-                if (thePlayer)
+                if (player_chosen)
                 {
                     if (gamer != null)
                     {
@@ -77,10 +77,10 @@ namespace zombie_ops
                                 // every frame while the request is pending.
                                 know_device = true;
                                 GameLoadRequested = true;
-                                // memory = 0 stands for storage work in progress. The title menu
-                                // ignores input until memory is no longer 0, so the player cannot
-                                // start before the load finishes.
-                                memory = 0;
+                                // storage_state = 0 stands for storage work in progress. The title
+                                // menu ignores input until storage_state is no longer 0, so the
+                                // player cannot start before the load finishes.
+                                storage_state = 0;
                             }
                         }
                     }
@@ -110,8 +110,8 @@ namespace zombie_ops
                         ask_once = true;
                     }
                     GameSaveRequested = false;
-                    // memory = 2 releases the title menu, whether or not the save ran.
-                    memory = 2;
+                    // storage_state = 2 releases the title menu, whether or not the save ran.
+                    storage_state = 2;
                 }
                 // GameLoadRequested stays set after EndShowSelector, until this block clears it.
                 // EndShowSelector must be called only once for each BeginShowSelector.
@@ -133,12 +133,12 @@ namespace zombie_ops
                         DoLoadGame(device);
                     }
                     GameLoadRequested = false;
-                    memory = 2;
+                    storage_state = 2;
                 }
             }
-            else if (memory == 1)
+            else if (storage_state == 1)
             {
-                memory = 2;
+                storage_state = 2;
             }
 
             // prevent_actions is a frame countdown, usually started at 20. It swallows input right
@@ -181,33 +181,33 @@ namespace zombie_ops
             else
             {
                 // Until a player is chosen, all four pads are polled. The first pad with A held
-                // becomes myIndex. The !thePlayer checks make sure only the lowest-numbered pad
+                // becomes myIndex. The !player_chosen checks make sure only the lowest-numbered pad
                 // wins when several are pressed in the same frame.
-                if (!thePlayer)
+                if (!player_chosen)
                 {
-                    if (GamePad.GetState(PlayerIndex.One).Buttons.A == ButtonState.Pressed && !thePlayer)
+                    if (GamePad.GetState(PlayerIndex.One).Buttons.A == ButtonState.Pressed && !player_chosen)
                     {
                         myIndex = PlayerIndex.One;
-                        thePlayer = true;
+                        player_chosen = true;
                     }
-                    if (GamePad.GetState(PlayerIndex.Two).Buttons.A == ButtonState.Pressed && !thePlayer)
+                    if (GamePad.GetState(PlayerIndex.Two).Buttons.A == ButtonState.Pressed && !player_chosen)
                     {
                         myIndex = PlayerIndex.Two;
-                        thePlayer = true;
+                        player_chosen = true;
                     }
 
-                    if (GamePad.GetState(PlayerIndex.Three).Buttons.A == ButtonState.Pressed && !thePlayer)
+                    if (GamePad.GetState(PlayerIndex.Three).Buttons.A == ButtonState.Pressed && !player_chosen)
                     {
                         myIndex = PlayerIndex.Three;
-                        thePlayer = true;
+                        player_chosen = true;
                     }
-                    if (GamePad.GetState(PlayerIndex.Four).Buttons.A == ButtonState.Pressed && !thePlayer)
+                    if (GamePad.GetState(PlayerIndex.Four).Buttons.A == ButtonState.Pressed && !player_chosen)
                     {
                         myIndex = PlayerIndex.Four;
-                        thePlayer = true;
+                        player_chosen = true;
                     }
                     // Choosing a pad starts the sign-in check for that pad on the next frame.
-                    if (thePlayer)
+                    if (player_chosen)
                     {
                         ask_once = true;
                     }
@@ -243,9 +243,9 @@ namespace zombie_ops
                     {
                         if (title_menu)
                         {
-                            // The title menu waits for memory to leave 0, so a storage load still
-                            // in progress can set highest_level before "continue" uses it.
-                            if (memory != 0)
+                            // The title menu waits for storage_state to leave 0, so a storage load
+                            // still in progress can set highest_level before "continue" uses it.
+                            if (storage_state != 0)
                             {
                                 camera.current = GamePad.GetState(camera.which);
                                 if (prevent_actions == 0)
@@ -415,8 +415,8 @@ namespace zombie_ops
                                         }
                                     }
                                 }
-                                // previous is updated only while memory is not 0, so input held
-                                // during the storage wait is still seen as held when the menu
+                                // previous is updated only while storage_state is not 0, so input
+                                // held during the storage wait is still seen as held when the menu
                                 // opens.
                                 camera.previous = camera.current;
                             }
@@ -443,11 +443,11 @@ namespace zombie_ops
                             }
                             else
                             {
-                                // A level is complete when no zombies are left (test_zombies == 0)
+                                // A level is complete when no zombies are left (zombies_left == 0)
                                 // on levels above 0. Level 0 is complete when the player walks
                                 // past Z = 28. The && binds tighter than ||, which gives exactly
                                 // these two cases.
-                                if (test_zombies == 0 && level > 0 || level == 0 && camera.cameraPosition.Z > 28)
+                                if (zombies_left == 0 && level > 0 || level == 0 && camera.cameraPosition.Z > 28)
                                 {
                                     menu = false;
                                     // dead_timer is reused here as a level-complete timer. The
@@ -473,16 +473,16 @@ namespace zombie_ops
                                             prevent_actions = 20;
                                             level++;
                                             new_level = 0;
-                                            // A save is requested only for a new record and only
-                                            // if a device was chosen. memory = 0 blocks the title
-                                            // menu until the save block sets it back to 2.
+                                            // A save is requested only for a new record and only if
+                                            // a device was chosen. storage_state = 0 blocks the
+                                            // title menu until the save block sets it back to 2.
                                             if (level > highest_level)
                                             {
                                                 highest_level = level;
                                                 if (know_device)
                                                 {
                                                     GameSaveRequested = true;
-                                                    memory = 0;
+                                                    storage_state = 0;
                                                 }
                                             }
                                         }

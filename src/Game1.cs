@@ -86,7 +86,7 @@ namespace zombie_ops {
         public StorageDevice Remember_Device;
 
         // Used for drive communication
-        public int memory = 3;
+        public int storage_state = 3;
 
         public bool GameLoadRequested = false;
         public bool GameSaveRequested = false;
@@ -182,7 +182,7 @@ namespace zombie_ops {
         bool feedback_screen = false;
         bool help_screen = false;
 
-        bool thePlayer = false;
+        bool player_chosen = false;
         PlayerIndex myIndex;
 
         int reload = 0;
@@ -217,7 +217,7 @@ namespace zombie_ops {
         bool switch_music = true;
         int new_music = 0;
 
-        public int test_zombies = 0;
+        public int zombies_left = 0;
 
         List<Loot_Item> loot_items = new List<Loot_Item>();
         Model ybutton;
@@ -334,7 +334,7 @@ namespace zombie_ops {
         void SignedInGamer_SignedOut(object sender, SignedOutEventArgs e) {
             // Clears the remembered device and pending async result so a stale StorageDevice is
             // not reused, and ask_once marks that the device has to be chosen again.
-            if ((e.Gamer.PlayerIndex == myIndex) && thePlayer) {
+            if ((e.Gamer.PlayerIndex == myIndex) && player_chosen) {
                 know_device = false;
                 Remember_Device = null;
                 result = null;

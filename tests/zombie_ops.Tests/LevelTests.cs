@@ -83,7 +83,7 @@ namespace zombie_ops.Tests
                     }
                 }
                 Assert.True(zombies > 0);
-                Assert.Equal(play.Get<int>("test_zombies"), zombies);
+                Assert.Equal(play.Get<int>("zombies_left"), zombies);
             }
         }
 
@@ -124,7 +124,7 @@ namespace zombie_ops.Tests
             {
                 yield return play.StartLevel(1);
                 play.Clear();
-                play.Set("test_zombies", 0);
+                play.Set("zombies_left", 0);
                 yield return play.Until(() => play.Get<int>("dead_timer") == 50, 100);
                 Assert.Equal(1, play.Get<int>("level"));
                 play.Hold(Button.Start, true);

@@ -285,7 +285,7 @@ namespace zombie_ops.Tests
                 }
             }
             Set("friends", 0);
-            Set("test_zombies", 1);
+            Set("zombies_left", 1);
         }
 
         /// <summary>Puts the player at a world position, looking along -z.</summary>
@@ -302,7 +302,7 @@ namespace zombie_ops.Tests
         public IEnumerable ToTitleMenu()
         {
             yield return Tap(Button.A);
-            yield return Until(() => Get<int>("loading") == 2 && Get<int>("memory") == 2 && Get<bool>("title_menu"));
+            yield return Until(() => Get<int>("loading") == 2 && Get<int>("storage_state") == 2 && Get<bool>("title_menu"));
             yield return Frames(2);
         }
 

@@ -17,7 +17,7 @@ namespace zombie_ops.Tests
             {
                 yield return play.Shot();
                 Assert.Equal(800 * 480, play.shot.Length);
-                Assert.False(play.Get<bool>("thePlayer"));
+                Assert.False(play.Get<bool>("player_chosen"));
                 yield return play.ToTitleMenu();
                 Assert.Equal(PlayerIndex.One, play.Get<PlayerIndex>("myIndex"));
                 yield return play.Shot();
@@ -35,7 +35,7 @@ namespace zombie_ops.Tests
                 Assert.Equal(1, play.Get<int>("highest_level"));
                 yield return play.Tap(Button.A);
                 bool accessing = false;
-                while (play.Get<int>("memory") != 2)
+                while (play.Get<int>("storage_state") != 2)
                 {
                     accessing = true;
                     yield return null;
@@ -111,7 +111,7 @@ namespace zombie_ops.Tests
                 SignedInGamer.SignOut(PlayerIndex.One);
                 Assert.Null(play.Get<StorageDevice>("Remember_Device"));
                 Assert.False(play.Get<bool>("know_device"));
-                yield return play.Until(() => play.Get<StorageDevice>("Remember_Device") != null && play.Get<int>("memory") == 2, 20);
+                yield return play.Until(() => play.Get<StorageDevice>("Remember_Device") != null && play.Get<int>("storage_state") == 2, 20);
                 Assert.NotSame(first, play.Get<SignedInGamer>("gamer"));
             }
         }

@@ -131,7 +131,7 @@ namespace zombie_ops.Tests
                 Assert.True(zombie.dead_time < 100);
                 Assert.Equal(1, play.Get<int>("kill_count"));
                 yield return play.Until(() => !zombie.on, 200);
-                Assert.Equal(0, play.Get<int>("test_zombies"));
+                Assert.Equal(0, play.Get<int>("zombies_left"));
             }
         }
 
