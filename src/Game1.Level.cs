@@ -242,15 +242,15 @@ namespace zombie_ops
 
                 // The backyard (7) and exercise (8) rooms are allowed only from level 3 on, and at
                 // most once each per map. Each flag is cleared once its room is built.
-                bool backyard_created = false;
+                bool backyard_allowed = false;
                 if (level > 2)
                 {
-                    backyard_created = true;
+                    backyard_allowed = true;
                 }
-                bool exercise_created = false;
+                bool exercise_allowed = false;
                 if (level > 2)
                 {
-                    exercise_created = true;
+                    exercise_allowed = true;
                 }
                 // Rooms sit on a ten-cell grid, leaving at least ten cells of open ground at every
                 // edge. A 20-wide map (level 1) gets no rooms, and a 30-wide map (level 2) gets
@@ -329,7 +329,7 @@ namespace zombie_ops
                             room_y_start = v;
                             room_y_end = v + 10;
                         }
-                        if (which_room == 7 && backyard_created)
+                        if (which_room == 7 && backyard_allowed)
                         {
                             room_x_start = u + 1;
                             room_x_end = u + 10;
@@ -337,7 +337,7 @@ namespace zombie_ops
                             room_y_start = v + 1;
                             room_y_end = v + 10;
                         }
-                        if (which_room == 8 && exercise_created)
+                        if (which_room == 8 && exercise_allowed)
                         {
                             room_x_start = u + 1;
                             room_x_end = u + 10;
@@ -348,11 +348,11 @@ namespace zombie_ops
 
                         // A second backyard or exercise roll skips the cell entirely, leaving the
                         // open ground untouched.
-                        if (which_room == 7 && !backyard_created)
+                        if (which_room == 7 && !backyard_allowed)
                         {
                             continue;
                         }
-                        if (which_room == 8 && !exercise_created)
+                        if (which_room == 8 && !exercise_allowed)
                         {
                             continue;
                         }
@@ -699,9 +699,9 @@ namespace zombie_ops
                                 spawn_loot(new Vector3(room_x_start + 7, 3, room_y_start + 3));
                             }
                         }
-                        if(which_room == 7 && backyard_created)
+                        if(which_room == 7 && backyard_allowed)
                         {
-                            backyard_created = false;
+                            backyard_allowed = false;
                             // Backyard: layer 1 is filled with wall and layer 3 with 8 across the
                             // whole interior. Layer 2 is walled only around the edge, so the open
                             // space is the layer-2 band inside.
@@ -734,9 +734,9 @@ namespace zombie_ops
                         }
                         // The exercise room repeats the type 6 layout exactly. Its only difference
                         // is value 11 placed on the top layer in place of loot.
-                        if (which_room == 8 && exercise_created)
+                        if (which_room == 8 && exercise_allowed)
                         {
-                            exercise_created = false;
+                            exercise_allowed = false;
                             this.map[room_x_start + 1, 1, room_y_start + 1] = 4;
                             this.map[room_x_end - 2, 1, room_y_end - 2] = 4;
 
@@ -794,13 +794,13 @@ namespace zombie_ops
 
                 // The player start is drawn the same way, after the survivors, so it cannot share
                 // their cell.
-                int round = random.Next(1, this.max_x);
-                int round2 = random.Next(1, this.max_z);
+                int start_x = random.Next(1, this.max_x);
+                int start_z = random.Next(1, this.max_z);
 
-                while(this.map[round, 1, round2] != 0)
+                while(this.map[start_x, 1, start_z] != 0)
                 {
-                    round = random.Next(1, this.max_x);
-                    round2 = random.Next(1, this.max_z);
+                    start_x = random.Next(1, this.max_x);
+                    start_z = random.Next(1, this.max_z);
                 }
 
                 // Level 1 always starts the player at cell 18,18. It also fixes two loot spots
@@ -808,8 +808,8 @@ namespace zombie_ops
                 // which still consumed values from random.
                 if (this.level == 1)
                 {
-                    round = 18;
-                    round2 = 18;
+                    start_x = 18;
+                    start_z = 18;
                     this.map[10, 1, 10] = 6;
                     this.map[10, 2, 10] = 0;
                     this.map[10, 3, 10] = 0;
@@ -820,9 +820,9 @@ namespace zombie_ops
 
                 // World units are twice the cell index, so cell 18,18 puts the camera at 36, 2,
                 // 36.
-                camera.cameraPosition.X = round * 2;
+                camera.cameraPosition.X = start_x * 2;
                 camera.cameraPosition.Y = 2;
-                camera.cameraPosition.Z = round2 * 2;
+                camera.cameraPosition.Z = start_z * 2;
 
                 // -1 marks a zombie spawn cell, and zombies_left counts the marks. Roughly one
                 // empty layer-1 cell in ten gets one below level 4, and one in five from level 4
@@ -860,9 +860,9 @@ namespace zombie_ops
                 // This clears zombie marks in the 20 x 20 square from start - 10 to start + 9 on
                 // each axis, so nothing spawns right beside the player. Each removed mark is
                 // subtracted, which keeps zombies_left equal to the marks that remain.
-                for (int i = round - 10; i < round + 10; i++)
+                for (int i = start_x - 10; i < start_x + 10; i++)
                 {
-                    for (int j = round2 - 10; j < round2 + 10; j++)
+                    for (int j = start_z - 10; j < start_z + 10; j++)
                     {
                         if(i > 0 && i < max_x - 1 && j > 0 && j < max_z - 1)
                         {
@@ -877,7 +877,7 @@ namespace zombie_ops
                     }
                 }
                 // Zombies are spawned only after the marks near the start are removed.
-                spawn_zombies(round, round2);
+                spawn_zombies(start_x, start_z);
             }
             // The tutorial map is 10 x 50. Rows z 0 to 14 get indoor floor 5 and the rest get
             // ground 1. Walls close x 0, x 9, z 0 and z 14, so z 14 separates the building from
