@@ -88,7 +88,7 @@ namespace zombie_ops
         /// A dead_time of exactly 100 marks a living zombie. Any lower value means it is dying and
         /// counts down until it is switched off.
         /// </summary>
-        public void zombie_ai(Vector3 cameraRotatedTarget)
+        public void zombie_ai(Vector3 hands_offset)
         {
             spotted_count = 0;
 
@@ -391,9 +391,9 @@ namespace zombie_ops
                             // The hit point is the camera position plus the rotated look vector,
                             // and it must be within 1 unit of the zombie. attacking is cleared, so
                             // one swing hurts at most one zombie.
-                            Vector3 attack_range = new Vector3(camera.cameraPosition.X + cameraRotatedTarget.X, camera.cameraPosition.Y + cameraRotatedTarget.Y, camera.cameraPosition.Z + cameraRotatedTarget.Z);
+                            Vector3 hit_point = new Vector3(camera.cameraPosition.X + hands_offset.X, camera.cameraPosition.Y + hands_offset.Y, camera.cameraPosition.Z + hands_offset.Z);
 
-                            if (attack_range.Y <= 4 && attack_range.Y >= 0 && zombies[a].pos.X >= attack_range.X - 1 && zombies[a].pos.X <= attack_range.X + 1 && zombies[a].pos.Y >= attack_range.Z - 1 && zombies[a].pos.Y <= attack_range.Z + 1)
+                            if (hit_point.Y <= 4 && hit_point.Y >= 0 && zombies[a].pos.X >= hit_point.X - 1 && zombies[a].pos.X <= hit_point.X + 1 && zombies[a].pos.Y >= hit_point.Z - 1 && zombies[a].pos.Y <= hit_point.Z + 1)
                             {
                                 Random_Sound(4, 7);
 

@@ -321,30 +321,30 @@ namespace zombie_ops
                                             // animation.
                                             if (zombies[i].dead_time != 100)
                                             {
-                                                // ss is held at a minimum of 75, so the tilt (100 -
-                                                // ss) * 0.05 stops at 1.25 rad. For example
-                                                // dead_time 90 tilts 0.5 rad, and from 75 down the
-                                                // tilt stays at 1.25.
-                                                int ss = zombies[i].dead_time;
-                                                if (ss < 75)
+                                                // fall_time is held at a minimum of 75, so the tilt
+                                                // (100 - fall_time) * 0.05 stops at 1.25 rad. For
+                                                // example dead_time 90 tilts 0.5 rad, and from 75
+                                                // down the tilt stays at 1.25.
+                                                int fall_time = zombies[i].dead_time;
+                                                if (fall_time < 75)
                                                 {
-                                                    ss = 75;
+                                                    fall_time = 75;
                                                     // Below 75 the model switches to zombie_dead2.
                                                     // Between 26 and 74 it lies at height 1.
                                                     if (zombies[i].dead_time > 25)
                                                     {
-                                                        DrawModel(zombie_dead2, (Matrix.Identity * Matrix.CreateRotationZ((100 - ss) * 0.05f) * RotateToFace(new Vector3(zombies[i].pos.X, 1, zombies[i].pos.Y), new Vector3(zombies[i].target.X, 1, zombies[i].target.Y), new Vector3(0, 1, 0)) * Matrix.CreateRotationY(1.57f) * Matrix.CreateTranslation(new Vector3(zombies[i].pos.X, 1, zombies[i].pos.Y))), camera.view, camera.projection, zombie_image3, 1);
+                                                        DrawModel(zombie_dead2, (Matrix.Identity * Matrix.CreateRotationZ((100 - fall_time) * 0.05f) * RotateToFace(new Vector3(zombies[i].pos.X, 1, zombies[i].pos.Y), new Vector3(zombies[i].target.X, 1, zombies[i].target.Y), new Vector3(0, 1, 0)) * Matrix.CreateRotationY(1.57f) * Matrix.CreateTranslation(new Vector3(zombies[i].pos.X, 1, zombies[i].pos.Y))), camera.view, camera.projection, zombie_image3, 1);
                                                     }
                                                     else
                                                     {
                                                         // At 25 and below the body sinks 0.02 per step. For
                                                         // example dead_time 0 puts it at 1 - 25*0.02 = 0.5.
-                                                        DrawModel(zombie_dead2, (Matrix.Identity * Matrix.CreateRotationZ((100 - ss) * 0.05f) * RotateToFace(new Vector3(zombies[i].pos.X, 1, zombies[i].pos.Y), new Vector3(zombies[i].target.X, 1, zombies[i].target.Y), new Vector3(0, 1, 0)) * Matrix.CreateRotationY(1.57f) * Matrix.CreateTranslation(new Vector3(zombies[i].pos.X, 1 - (25 - zombies[i].dead_time) * 0.02f, zombies[i].pos.Y))), camera.view, camera.projection, zombie_image3, 1);
+                                                        DrawModel(zombie_dead2, (Matrix.Identity * Matrix.CreateRotationZ((100 - fall_time) * 0.05f) * RotateToFace(new Vector3(zombies[i].pos.X, 1, zombies[i].pos.Y), new Vector3(zombies[i].target.X, 1, zombies[i].target.Y), new Vector3(0, 1, 0)) * Matrix.CreateRotationY(1.57f) * Matrix.CreateTranslation(new Vector3(zombies[i].pos.X, 1 - (25 - zombies[i].dead_time) * 0.02f, zombies[i].pos.Y))), camera.view, camera.projection, zombie_image3, 1);
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    DrawModel(zombie_dead, (Matrix.Identity * Matrix.CreateRotationZ((100 - ss) * 0.05f) * RotateToFace(new Vector3(zombies[i].pos.X, 1, zombies[i].pos.Y), new Vector3(zombies[i].target.X, 1, zombies[i].target.Y), new Vector3(0, 1, 0)) * Matrix.CreateRotationY(1.57f) * Matrix.CreateTranslation(new Vector3(zombies[i].pos.X, 1, zombies[i].pos.Y))), camera.view, camera.projection, zombie_image3, 1);
+                                                    DrawModel(zombie_dead, (Matrix.Identity * Matrix.CreateRotationZ((100 - fall_time) * 0.05f) * RotateToFace(new Vector3(zombies[i].pos.X, 1, zombies[i].pos.Y), new Vector3(zombies[i].target.X, 1, zombies[i].target.Y), new Vector3(0, 1, 0)) * Matrix.CreateRotationY(1.57f) * Matrix.CreateTranslation(new Vector3(zombies[i].pos.X, 1, zombies[i].pos.Y))), camera.view, camera.projection, zombie_image3, 1);
                                                 }
                                             }
                                             else
@@ -595,22 +595,22 @@ namespace zombie_ops
                                                     // death animation with the same limits as zombies:
                                                     // the tilt caps at 1.25 rad from 75 down, and the
                                                     // body sinks 0.02 per step at 25 and below.
-                                                    int ss = soldiers[i].decision_timer;
-                                                    if (ss < 75)
+                                                    int fall_time = soldiers[i].decision_timer;
+                                                    if (fall_time < 75)
                                                     {
-                                                        ss = 75;
+                                                        fall_time = 75;
                                                         if (soldiers[i].decision_timer > 25)
                                                         {
-                                                            DrawModel(soldier_die2, (Matrix.Identity * Matrix.CreateRotationZ((100 - ss) * 0.05f) * RotateToFace(new Vector3(soldiers[i].pos.X, 1, soldiers[i].pos.Y), new Vector3(soldiers[i].target.X, 1, soldiers[i].target.Y), new Vector3(0, 1, 0)) * Matrix.CreateRotationY(1.57f) * Matrix.CreateTranslation(new Vector3(soldiers[i].pos.X, 1, soldiers[i].pos.Y))), camera.view, camera.projection, soldier_die_image, 1);
+                                                            DrawModel(soldier_die2, (Matrix.Identity * Matrix.CreateRotationZ((100 - fall_time) * 0.05f) * RotateToFace(new Vector3(soldiers[i].pos.X, 1, soldiers[i].pos.Y), new Vector3(soldiers[i].target.X, 1, soldiers[i].target.Y), new Vector3(0, 1, 0)) * Matrix.CreateRotationY(1.57f) * Matrix.CreateTranslation(new Vector3(soldiers[i].pos.X, 1, soldiers[i].pos.Y))), camera.view, camera.projection, soldier_die_image, 1);
                                                         }
                                                         else
                                                         {
-                                                            DrawModel(soldier_die2, (Matrix.Identity * Matrix.CreateRotationZ((100 - ss) * 0.05f) * RotateToFace(new Vector3(soldiers[i].pos.X, 1, soldiers[i].pos.Y), new Vector3(soldiers[i].target.X, 1, soldiers[i].target.Y), new Vector3(0, 1, 0)) * Matrix.CreateRotationY(1.57f) * Matrix.CreateTranslation(new Vector3(soldiers[i].pos.X, 1 - (25 - soldiers[i].decision_timer) * 0.02f, soldiers[i].pos.Y))), camera.view, camera.projection, soldier_die_image, 1);
+                                                            DrawModel(soldier_die2, (Matrix.Identity * Matrix.CreateRotationZ((100 - fall_time) * 0.05f) * RotateToFace(new Vector3(soldiers[i].pos.X, 1, soldiers[i].pos.Y), new Vector3(soldiers[i].target.X, 1, soldiers[i].target.Y), new Vector3(0, 1, 0)) * Matrix.CreateRotationY(1.57f) * Matrix.CreateTranslation(new Vector3(soldiers[i].pos.X, 1 - (25 - soldiers[i].decision_timer) * 0.02f, soldiers[i].pos.Y))), camera.view, camera.projection, soldier_die_image, 1);
                                                         }
                                                     }
                                                     else
                                                     {
-                                                        DrawModel(soldier_die1, (Matrix.Identity * Matrix.CreateRotationZ((100 - ss) * 0.05f) * RotateToFace(new Vector3(soldiers[i].pos.X, 1, soldiers[i].pos.Y), new Vector3(soldiers[i].target.X, 1, soldiers[i].target.Y), new Vector3(0, 1, 0)) * Matrix.CreateRotationY(1.57f) * Matrix.CreateTranslation(new Vector3(soldiers[i].pos.X, 1, soldiers[i].pos.Y))), camera.view, camera.projection, soldier_die_image, 1);
+                                                        DrawModel(soldier_die1, (Matrix.Identity * Matrix.CreateRotationZ((100 - fall_time) * 0.05f) * RotateToFace(new Vector3(soldiers[i].pos.X, 1, soldiers[i].pos.Y), new Vector3(soldiers[i].target.X, 1, soldiers[i].target.Y), new Vector3(0, 1, 0)) * Matrix.CreateRotationY(1.57f) * Matrix.CreateTranslation(new Vector3(soldiers[i].pos.X, 1, soldiers[i].pos.Y))), camera.view, camera.projection, soldier_die_image, 1);
                                                     }
                                                 }
 
@@ -1006,8 +1006,8 @@ namespace zombie_ops
                                     // The icon camera looks down on the grid from (0, 2.75, 1)
                                     // with a 2:1 aspect and far plane 20. Column i moves a model 1
                                     // unit in X from about -1.9.
-                                    Matrix projection2 = Matrix.CreatePerspectiveFieldOfView(MathHelper.ToRadians(45.0f), 2f, 1.0f, 20.0f);
-                                    Matrix view2 = Matrix.CreateLookAt(new Vector3(0f, 2.75f, 1f), Vector3.Zero, Vector3.Up);
+                                    Matrix icon_projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.ToRadians(45.0f), 2f, 1.0f, 20.0f);
+                                    Matrix icon_view = Matrix.CreateLookAt(new Vector3(0f, 2.75f, 1f), Vector3.Zero, Vector3.Up);
 
                                     for (int i = 0; i < 3; i++)
                                     {
@@ -1015,32 +1015,32 @@ namespace zombie_ops
                                         {
                                             if (items[i, j] == "Sexy Sword")
                                             {
-                                                DrawModel(sexy_sword, (Matrix.Identity * Matrix.CreateRotationY(1.57f) * Matrix.CreateRotationX(-2.3f) * Matrix.CreateTranslation(new Vector3(-1.9f + i, 0, j - 0.6f))), view2, projection2, sexy_sword_image, 1);
+                                                DrawModel(sexy_sword, (Matrix.Identity * Matrix.CreateRotationY(1.57f) * Matrix.CreateRotationX(-2.3f) * Matrix.CreateTranslation(new Vector3(-1.9f + i, 0, j - 0.6f))), icon_view, icon_projection, sexy_sword_image, 1);
                                             }
                                             else
                                                 if (items[i, j] == "Sexy Crossbow")
                                                 {
-                                                    DrawModel(sexy_bow, (Matrix.Identity * Matrix.CreateRotationY(1.57f) * Matrix.CreateRotationX(-2.45f) * Matrix.CreateRotationZ(-0.37f) * Matrix.CreateTranslation(new Vector3(-1.5f + i, 0, j - 0.6f))), view2, projection2, sexy_bow_image, 1);
+                                                    DrawModel(sexy_bow, (Matrix.Identity * Matrix.CreateRotationY(1.57f) * Matrix.CreateRotationX(-2.45f) * Matrix.CreateRotationZ(-0.37f) * Matrix.CreateTranslation(new Vector3(-1.5f + i, 0, j - 0.6f))), icon_view, icon_projection, sexy_bow_image, 1);
                                                 }
                                                 else
                                                     if (items[i, j] == "Mace")
                                                     {
-                                                        DrawModel(mace, (Matrix.Identity * Matrix.CreateRotationY(1.57f) * Matrix.CreateRotationX(-2.45f) * Matrix.CreateTranslation(new Vector3(-1.9f + i, 0, j - 0.5f))), view2, projection2, mace_image, 1);
+                                                        DrawModel(mace, (Matrix.Identity * Matrix.CreateRotationY(1.57f) * Matrix.CreateRotationX(-2.45f) * Matrix.CreateTranslation(new Vector3(-1.9f + i, 0, j - 0.5f))), icon_view, icon_projection, mace_image, 1);
                                                     }
                                                     else
                                                         if (items[i, j] == "Javelin")
                                                         {
-                                                            DrawModel(javelin, (Matrix.Identity * Matrix.CreateRotationY(1.57f) * Matrix.CreateRotationX(-2.45f) * Matrix.CreateTranslation(new Vector3(-1.75f + i, 0, j - 0.5f))), view2, projection2, javelin_image, 1);
+                                                            DrawModel(javelin, (Matrix.Identity * Matrix.CreateRotationY(1.57f) * Matrix.CreateRotationX(-2.45f) * Matrix.CreateTranslation(new Vector3(-1.75f + i, 0, j - 0.5f))), icon_view, icon_projection, javelin_image, 1);
                                                         }
                                                         else
                                                             if (items[i, j] == "Lance")
                                                             {
-                                                                DrawModel(lance, (Matrix.Identity * Matrix.CreateRotationY(1.57f) * Matrix.CreateRotationX(-1.2f) * Matrix.CreateRotationZ(-3.14f) * Matrix.CreateTranslation(new Vector3(-1.9f + i, 0, j - 0.5f))), view2, projection2, lance_image, 1);
+                                                                DrawModel(lance, (Matrix.Identity * Matrix.CreateRotationY(1.57f) * Matrix.CreateRotationX(-1.2f) * Matrix.CreateRotationZ(-3.14f) * Matrix.CreateTranslation(new Vector3(-1.9f + i, 0, j - 0.5f))), icon_view, icon_projection, lance_image, 1);
                                                             }
                                                             else
                                                                 if (items[i, j] == "Axe")
                                                                 {
-                                                                    DrawModel(axe, (Matrix.Identity * Matrix.CreateRotationY(1.57f) * Matrix.CreateRotationX(-1.45f) * Matrix.CreateTranslation(new Vector3(-1.75f + i, 0, j))), view2, projection2, axe_image, 1);
+                                                                    DrawModel(axe, (Matrix.Identity * Matrix.CreateRotationY(1.57f) * Matrix.CreateRotationX(-1.45f) * Matrix.CreateTranslation(new Vector3(-1.75f + i, 0, j))), icon_view, icon_projection, axe_image, 1);
                                                                 }
                                                                 else
                                                                     if (items[i, j] == "Sword")
@@ -1049,12 +1049,12 @@ namespace zombie_ops
                                                                         // offset for the sword, crossbow and quiver.
                                                                         if (j == 0)
                                                                         {
-                                                                            DrawModel(sword, (Matrix.Identity * Matrix.CreateRotationY(1.57f) * Matrix.CreateRotationX(-2.25f) * Matrix.CreateTranslation(new Vector3(-1.85f + i, 0, j - 0.25f))), view2, projection2, sword_image, 1);
+                                                                            DrawModel(sword, (Matrix.Identity * Matrix.CreateRotationY(1.57f) * Matrix.CreateRotationX(-2.25f) * Matrix.CreateTranslation(new Vector3(-1.85f + i, 0, j - 0.25f))), icon_view, icon_projection, sword_image, 1);
 
                                                                         }
                                                                         else//back 2
                                                                         {
-                                                                            DrawModel(sword, (Matrix.Identity * Matrix.CreateRotationY(1.57f) * Matrix.CreateRotationX(-2.55f) * Matrix.CreateTranslation(new Vector3(-1.85f + i, 0, j - 0.5f))), view2, projection2, sword_image, 1);
+                                                                            DrawModel(sword, (Matrix.Identity * Matrix.CreateRotationY(1.57f) * Matrix.CreateRotationX(-2.55f) * Matrix.CreateTranslation(new Vector3(-1.85f + i, 0, j - 0.5f))), icon_view, icon_projection, sword_image, 1);
                                                                         }
                                                                     }
                                                                     else
@@ -1062,11 +1062,11 @@ namespace zombie_ops
                                                                         {
                                                                             if (j == 0)
                                                                             {
-                                                                                DrawModel(crossbow, (Matrix.Identity * Matrix.CreateRotationZ(-1.28f) * Matrix.CreateRotationX(-1.5f) * Matrix.CreateRotationY(1.57f) * Matrix.CreateTranslation(new Vector3(-1.75f + i, 0, j - 0.5f))), view2, projection2, crossbow_image, 1);
+                                                                                DrawModel(crossbow, (Matrix.Identity * Matrix.CreateRotationZ(-1.28f) * Matrix.CreateRotationX(-1.5f) * Matrix.CreateRotationY(1.57f) * Matrix.CreateTranslation(new Vector3(-1.75f + i, 0, j - 0.5f))), icon_view, icon_projection, crossbow_image, 1);
                                                                             }
                                                                             else//back 2
                                                                             {
-                                                                                DrawModel(crossbow, (Matrix.Identity * Matrix.CreateRotationZ(-1.28f) * Matrix.CreateRotationX(-1.5f) * Matrix.CreateRotationY(1.57f) * Matrix.CreateTranslation(new Vector3(-1.75f + i, 0, j - 0.75f))), view2, projection2, crossbow_image, 1);
+                                                                                DrawModel(crossbow, (Matrix.Identity * Matrix.CreateRotationZ(-1.28f) * Matrix.CreateRotationX(-1.5f) * Matrix.CreateRotationY(1.57f) * Matrix.CreateTranslation(new Vector3(-1.75f + i, 0, j - 0.75f))), icon_view, icon_projection, crossbow_image, 1);
                                                                             }
                                                                         }
                                                                         else
@@ -1074,62 +1074,62 @@ namespace zombie_ops
                                                                             {
                                                                                 if (j == 0)
                                                                                 {
-                                                                                    DrawModel(quiver, (Matrix.Identity * Matrix.CreateRotationZ(-1.57f) * Matrix.CreateRotationX(3.14f) * Matrix.CreateTranslation(new Vector3(-1.75f + i, 0, j - 0.5f))), view2, projection2, quiver_image, 1);
+                                                                                    DrawModel(quiver, (Matrix.Identity * Matrix.CreateRotationZ(-1.57f) * Matrix.CreateRotationX(3.14f) * Matrix.CreateTranslation(new Vector3(-1.75f + i, 0, j - 0.5f))), icon_view, icon_projection, quiver_image, 1);
                                                                                 }
                                                                                 else//back 2
                                                                                 {
-                                                                                    DrawModel(quiver, (Matrix.Identity * Matrix.CreateRotationZ(-1.57f) * Matrix.CreateRotationX(3.14f) * Matrix.CreateTranslation(new Vector3(-1.75f + i, 0, j - 0.75f))), view2, projection2, quiver_image, 1);
+                                                                                    DrawModel(quiver, (Matrix.Identity * Matrix.CreateRotationZ(-1.57f) * Matrix.CreateRotationX(3.14f) * Matrix.CreateTranslation(new Vector3(-1.75f + i, 0, j - 0.75f))), icon_view, icon_projection, quiver_image, 1);
                                                                                 }
                                                                             }
                                                                             else
                                                                                 if (items[i, j] == "Rock")
                                                                                 {
-                                                                                    DrawModel(rock, (Matrix.Identity * Matrix.CreateRotationY(1.57f) * Matrix.CreateRotationX(-1.45f) * Matrix.CreateTranslation(new Vector3(-1.8f + i, 0, j - 0.8f))), view2, projection2, rock_image, 1);
+                                                                                    DrawModel(rock, (Matrix.Identity * Matrix.CreateRotationY(1.57f) * Matrix.CreateRotationX(-1.45f) * Matrix.CreateTranslation(new Vector3(-1.8f + i, 0, j - 0.8f))), icon_view, icon_projection, rock_image, 1);
                                                                                 }
                                                                                 else
                                                                                     if (items[i, j] == "Shuriken")
                                                                                     {
-                                                                                        DrawModel(shuriken, (Matrix.Identity * Matrix.CreateRotationY(1.57f) * Matrix.CreateRotationX(-1.45f) * Matrix.CreateTranslation(new Vector3(-1.8f + i, 0, j - 0.8f))), view2, projection2, shuriken_image, 1);
+                                                                                        DrawModel(shuriken, (Matrix.Identity * Matrix.CreateRotationY(1.57f) * Matrix.CreateRotationX(-1.45f) * Matrix.CreateTranslation(new Vector3(-1.8f + i, 0, j - 0.8f))), icon_view, icon_projection, shuriken_image, 1);
                                                                                     }
                                                                                     else
                                                                                         if (items[i, j] == "Food")
                                                                                         {
-                                                                                            DrawModel(food, (Matrix.Identity * Matrix.CreateRotationY(1.57f) * Matrix.CreateRotationX(-1.45f) * Matrix.CreateTranslation(new Vector3(-1.8f + i, 0, j - 0.8f))), view2, projection2, food_image, 1);
+                                                                                            DrawModel(food, (Matrix.Identity * Matrix.CreateRotationY(1.57f) * Matrix.CreateRotationX(-1.45f) * Matrix.CreateTranslation(new Vector3(-1.8f + i, 0, j - 0.8f))), icon_view, icon_projection, food_image, 1);
                                                                                         }
                                                                                         else
                                                                                             if (items[i, j] == "Bandage")
                                                                                             {
-                                                                                                DrawModel(bandage, (Matrix.Identity  * Matrix.CreateRotationY(1.57f) * Matrix.CreateRotationX(-1.45f) * Matrix.CreateTranslation(new Vector3(-1.8f + i, 0, j - 0.8f))), view2, projection2, bandage_image, 1);
+                                                                                                DrawModel(bandage, (Matrix.Identity  * Matrix.CreateRotationY(1.57f) * Matrix.CreateRotationX(-1.45f) * Matrix.CreateTranslation(new Vector3(-1.8f + i, 0, j - 0.8f))), icon_view, icon_projection, bandage_image, 1);
                                                                                             }
                                                                                             else
                                                                                                 if (items[i, j] == "Dagger")
                                                                                                 {
-                                                                                                    DrawModel(dagger, (Matrix.Identity * Matrix.CreateRotationY(1.57f) * Matrix.CreateRotationX(-2.45f) * Matrix.CreateTranslation(new Vector3(-1.75f + i, 0, j - 0.5f))), view2, projection2, dagger_image, 1);
+                                                                                                    DrawModel(dagger, (Matrix.Identity * Matrix.CreateRotationY(1.57f) * Matrix.CreateRotationX(-2.45f) * Matrix.CreateTranslation(new Vector3(-1.75f + i, 0, j - 0.5f))), icon_view, icon_projection, dagger_image, 1);
                                                                                                 }
                                                                                                 else
                                                                                                     if (items[i, j] == "Twin Daggers")
                                                                                                     {
-                                                                                                        DrawModel(dagger2, (Matrix.Identity * Matrix.CreateRotationZ(-1.28f) * Matrix.CreateRotationX(-1.5f) * Matrix.CreateRotationY(1.57f) * Matrix.CreateTranslation(new Vector3(-1.75f + i, 0, j - 0.5f))), view2, projection2, dagger2_image, 1);
+                                                                                                        DrawModel(dagger2, (Matrix.Identity * Matrix.CreateRotationZ(-1.28f) * Matrix.CreateRotationX(-1.5f) * Matrix.CreateRotationY(1.57f) * Matrix.CreateTranslation(new Vector3(-1.75f + i, 0, j - 0.5f))), icon_view, icon_projection, dagger2_image, 1);
                                                                                                     }
                                                                                                     else
                                                                                                         if (items[i, j] == "Boots")
                                                                                                         {
-                                                                                                            DrawModel(boots, (Matrix.Identity  * Matrix.CreateRotationY(-1.67f) * Matrix.CreateRotationX(-1.45f) * Matrix.CreateTranslation(new Vector3(-1.75f + i, 0, j - 0.55f))), view2, projection2, boots_image, 1);
+                                                                                                            DrawModel(boots, (Matrix.Identity  * Matrix.CreateRotationY(-1.67f) * Matrix.CreateRotationX(-1.45f) * Matrix.CreateTranslation(new Vector3(-1.75f + i, 0, j - 0.55f))), icon_view, icon_projection, boots_image, 1);
                                                                                                         }
                                                                                                         else
                                                                                                             if (items[i, j] == "Gem")
                                                                                                             {
-                                                                                                                DrawModel(gem, (Matrix.Identity  * Matrix.CreateRotationY(-1.67f) * Matrix.CreateRotationX(-1.45f) * Matrix.CreateTranslation(new Vector3(-1.75f + i, 0, j - 0.75f))), view2, projection2, gem_image, 1);
+                                                                                                                DrawModel(gem, (Matrix.Identity  * Matrix.CreateRotationY(-1.67f) * Matrix.CreateRotationX(-1.45f) * Matrix.CreateTranslation(new Vector3(-1.75f + i, 0, j - 0.75f))), icon_view, icon_projection, gem_image, 1);
                                                                                                             }
                                                                                                             else
                                                                                                                 if (items[i, j] == "Ring")
                                                                                                                 {
-                                                                                                                    DrawModel(ring, (Matrix.Identity  * Matrix.CreateRotationY(-1.67f) * Matrix.CreateRotationX(-1.45f) * Matrix.CreateTranslation(new Vector3(-1.75f + i, 0, j - 0.75f))), view2, projection2, ring_image, 1);
+                                                                                                                    DrawModel(ring, (Matrix.Identity  * Matrix.CreateRotationY(-1.67f) * Matrix.CreateRotationX(-1.45f) * Matrix.CreateTranslation(new Vector3(-1.75f + i, 0, j - 0.75f))), icon_view, icon_projection, ring_image, 1);
                                                                                                                 }
                                                                                                                 else
                                                                                                                     if (items[i, j] == "Helmet")
                                                                                                                     {
-                                                                                                                        DrawModel(armor, (Matrix.Identity  * Matrix.CreateRotationY(-1.67f) * Matrix.CreateRotationX(-1.45f) * Matrix.CreateTranslation(new Vector3(-1.75f + i, 0, j - 0.5f))), view2, projection2, armor_image, 1);
+                                                                                                                        DrawModel(armor, (Matrix.Identity  * Matrix.CreateRotationY(-1.67f) * Matrix.CreateRotationX(-1.45f) * Matrix.CreateTranslation(new Vector3(-1.75f + i, 0, j - 0.5f))), icon_view, icon_projection, armor_image, 1);
                                                                                                                     }
                                                                         }
                                     }

@@ -828,7 +828,7 @@ namespace zombie_ops
                                                 // that loot is reused. Otherwise a new roll is made.
                                                 if (map[(int)search_spot.X / 2, (int)search_spot.Y / 2, (int)search_spot.Z / 2] == 6)
                                                 {
-                                                    bool loot_item_location = false;
+                                                    bool loot_item_found = false;
                                                     int loot_item_number = 0;
                                                     for (int i = 0; i < loot_items.Count(); i++)
                                                     {
@@ -837,7 +837,7 @@ namespace zombie_ops
                                                         // only if search_spot is produced the same way.
                                                         if (loot_items[i].location == new Vector3(search_spot.X, search_spot.Y, search_spot.Z))
                                                         {
-                                                            loot_item_location = true;
+                                                            loot_item_found = true;
                                                             loot_item_number = i;
                                                             break;
                                                         }
@@ -845,7 +845,7 @@ namespace zombie_ops
 
                                                     string loot = "";
                                                     int q = 0;
-                                                    if (loot_item_location)
+                                                    if (loot_item_found)
                                                     {
                                                         loot = loot_items[loot_item_number].loot_name;
                                                         q = loot_items[loot_item_number].loot_amt;
@@ -1097,7 +1097,7 @@ namespace zombie_ops
                                                     // on the next search.
                                                     if (!put)
                                                     {
-                                                        if (loot_item_location)
+                                                        if (loot_item_found)
                                                         {
                                                             Random_Speach(39, 41);
                                                             loot_items[loot_item_number].loot_amt = q;
@@ -2719,11 +2719,11 @@ namespace zombie_ops
                                                             // the player, and the hit at 5.
                                                             if (soldiers[i].decision_timer == 25)
                                                             {
-                                                                Vector2 me1 = new Vector2(camera.cameraPosition.X, camera.cameraPosition.Z);
-                                                                if (me1.X < soldiers[i].pos.X + 12 &&
-                                                                me1.X > soldiers[i].pos.X - 12 &&
-                                                                me1.Y < soldiers[i].pos.Y + 12 &&
-                                                                me1.Y > soldiers[i].pos.Y - 12)
+                                                                Vector2 camera_2d = new Vector2(camera.cameraPosition.X, camera.cameraPosition.Z);
+                                                                if (camera_2d.X < soldiers[i].pos.X + 12 &&
+                                                                camera_2d.X > soldiers[i].pos.X - 12 &&
+                                                                camera_2d.Y < soldiers[i].pos.Y + 12 &&
+                                                                camera_2d.Y > soldiers[i].pos.Y - 12)
                                                                 {
                                                                     Random_Sound(27, 30);
                                                                 }
@@ -2743,11 +2743,11 @@ namespace zombie_ops
                                                                             if (soldiers[i].hit_target(zombies[j].pos))
                                                                             {
                                                                                 add_stimuli(soldiers[i].pos, 12);
-                                                                                Vector2 me1 = new Vector2(camera.cameraPosition.X, camera.cameraPosition.Z);
-                                                                                if (me1.X < soldiers[i].pos.X + 12 &&
-                                                                                    me1.X > soldiers[i].pos.X - 12 &&
-                                                                                    me1.Y < soldiers[i].pos.Y + 12 &&
-                                                                                    me1.Y > soldiers[i].pos.Y - 12)
+                                                                                Vector2 camera_2d = new Vector2(camera.cameraPosition.X, camera.cameraPosition.Z);
+                                                                                if (camera_2d.X < soldiers[i].pos.X + 12 &&
+                                                                                    camera_2d.X > soldiers[i].pos.X - 12 &&
+                                                                                    camera_2d.Y < soldiers[i].pos.Y + 12 &&
+                                                                                    camera_2d.Y > soldiers[i].pos.Y - 12)
                                                                                 {
                                                                                     Random_Sound(4, 7);
                                                                                 }
@@ -2772,7 +2772,7 @@ namespace zombie_ops
                                                             {
                                                                 camera_x = (int)((soldiers[i].pos.X - (soldiers[i].pos.X % 2)) / 2);
                                                                 camera_z = (int)((soldiers[i].pos.Y - (soldiers[i].pos.Y % 2)) / 2);
-                                                                Vector3 temp2 = soldiers[i].Future_position(new Vector3(0, 0, -soldiers[i].speed));
+                                                                Vector3 future_pos = soldiers[i].Future_position(new Vector3(0, 0, -soldiers[i].speed));
                                                                 bool found = false;
                                                                 for (int x = camera_x - 1; x < camera_x + 2; x++)
                                                                 {
@@ -2787,13 +2787,13 @@ namespace zombie_ops
                                                                                     || soldiers[i].pos.X > max_x * 2
                                                                                     || soldiers[i].pos.Y > max_z * 2)
                                                                                 {
-                                                                                    if (temp2.X >= x * 2 - 1.25)
+                                                                                    if (future_pos.X >= x * 2 - 1.25)
                                                                                     {
-                                                                                        if (temp2.X <= x * 2 + 1.25)
+                                                                                        if (future_pos.X <= x * 2 + 1.25)
                                                                                         {
-                                                                                            if (temp2.Z >= z * 2 - 1.25)
+                                                                                            if (future_pos.Z >= z * 2 - 1.25)
                                                                                             {
-                                                                                                if (temp2.Z <= z * 2 + 1.25)
+                                                                                                if (future_pos.Z <= z * 2 + 1.25)
                                                                                                 {
                                                                                                     // When blocked, the soldier backs off along its
                                                                                                     // target direction, waits 20 frames longer than its
@@ -2804,18 +2804,18 @@ namespace zombie_ops
                                                                                                     Random rand = new Random();
                                                                                                     soldiers[i].target = new Vector2(soldiers[i].pos.X + rand.Next(-10, 11), soldiers[i].pos.Y + rand.Next(-10, 11));
                                                                                                     soldiers[i].target_leftrightRot = soldiers[i].leftrightRot;
-                                                                                                    temp2 = soldiers[i].Future_position(new Vector3(0, 0, -soldiers[i].speed));
+                                                                                                    future_pos = soldiers[i].Future_position(new Vector3(0, 0, -soldiers[i].speed));
                                                                                                     // The new heading is checked once more. The soldier
                                                                                                     // turns toward the new target and keeps moving only
                                                                                                     // if that step is clear. If it is still blocked, it
                                                                                                     // stays turned away until a later frame.
-                                                                                                    if (temp2.X >= x * 2 - 1.25)
+                                                                                                    if (future_pos.X >= x * 2 - 1.25)
                                                                                                     {
-                                                                                                        if (temp2.X <= x * 2 + 1.25)
+                                                                                                        if (future_pos.X <= x * 2 + 1.25)
                                                                                                         {
-                                                                                                            if (temp2.Z >= z * 2 - 1.25)
+                                                                                                            if (future_pos.Z >= z * 2 - 1.25)
                                                                                                             {
-                                                                                                                if (temp2.Z <= z * 2 + 1.25)
+                                                                                                                if (future_pos.Z <= z * 2 + 1.25)
                                                                                                                 {
                                                                                                                 }
                                                                                                                 else
