@@ -27,19 +27,19 @@ namespace zombie_ops
             d = O - P;
 
             r = Vector3.Cross(U, d);
-                Vector3.Normalize(ref (r), out (r));
+                Vector3.Normalize(ref r, out r);
 
                 s = Vector3.Cross(r, U);
-                Vector3.Normalize(ref (s), out (s));
+                Vector3.Normalize(ref s, out s);
 
                 up_proj = Vector3.Cross(s, r);
-                Matrix New_Manoniera = new Matrix( // NEW MANONIERA
+                Matrix rotation = new Matrix(
                     r.X, r.Y, r.Z, 0.0f,
                     up_proj.X, up_proj.Y, up_proj.Z, 0.0f,
                     s.X, s.Y, s.Z, 0.0f,
                     0.0f, 0.0f, 0.0f, 1.0f
                     );
-            return New_Manoniera;
+            return rotation;
         }
 
         void DrawModel(Model model, Matrix world, Matrix view, Matrix projection, Texture2D model_texture, float scale)

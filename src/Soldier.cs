@@ -69,8 +69,8 @@ namespace zombie_ops
 
         public void Compare_Target(Vector2 enemy)
         {
-            // temp_target is never reset in the shown code, so an enemy only takes over when it is
-            // nearer than the closest one recorded so far.
+            // temp_target is not reset here, so an enemy only takes over when it is nearer than the
+            // closest one recorded since the caller last reset it.
             if (Vector2.Distance(pos, enemy) < Vector2.Distance(pos, temp_target))
             {
                 temp_target = enemy;
