@@ -207,7 +207,7 @@ namespace zombie_ops
 
         public Vector3 future_position(Vector3 vectorToAdd)
         {
-            Vector3 nposition = new Vector3(0, 0, 0);
+            Vector3 nposition;
             Matrix rotationMatrix = Matrix.CreateRotationY(leftrightRot);
 
             // Only the spectator camera moves along its pitch; a living player is rotated by yaw

@@ -56,15 +56,11 @@ namespace zombie_ops
         /// </summary>
         public Vector3 Future_position(Vector3 vectorToAdd)
         {
-            Vector3 nposition = new Vector3(0, 0, 0);
-
             Matrix rotationMatrix = Matrix.CreateRotationY(leftrightRot);
             Vector3 rotatedVector = Vector3.Transform(vectorToAdd, rotationMatrix);
             rotatedVector.Y = 0;
-            Vector2 testing = pos + speed * new Vector2(rotatedVector.X, rotatedVector.Z);
-            nposition = new Vector3(testing.X, 1, testing.Y);
-
-            return nposition;
+            Vector2 next_pos = pos + speed * new Vector2(rotatedVector.X, rotatedVector.Z);
+            return new Vector3(next_pos.X, 1, next_pos.Y);
         }
 
         public void Compare_Target(Vector2 enemy)
@@ -223,15 +219,11 @@ namespace zombie_ops
 
         public Vector3 future_position(Vector3 vectorToAdd)
         {
-            Vector3 nposition = new Vector3(0, 0, 0);
-
             Matrix rotationMatrix = Matrix.CreateRotationY(leftrightRot);
             Vector3 rotatedVector = Vector3.Transform(vectorToAdd, rotationMatrix);
             rotatedVector.Y = 0;
-            Vector2 testing = pos + speed * new Vector2(rotatedVector.X, rotatedVector.Z);
-            nposition = new Vector3(testing.X, 1, testing.Y);
-
-            return nposition;
+            Vector2 next_pos = pos + speed * new Vector2(rotatedVector.X, rotatedVector.Z);
+            return new Vector3(next_pos.X, 1, next_pos.Y);
         }
     }
 }

@@ -115,7 +115,6 @@ namespace zombie_ops
         /// </summary>
         public Vector3 future_position(Vector3 vectorToAdd)
         {
-            Vector3 result = new Vector3(0, 0, 0);
             Matrix rotMatLR = Matrix.CreateRotationY(leftrightRot);
             Vector3 eyeVector = Vector3.Transform(vectorToAdd, rotMatLR);
             eyeVector.Y = 0f;
@@ -123,9 +122,7 @@ namespace zombie_ops
 
 
             Vector2 res = pos + (speed) * new Vector2(eyeVector.X, eyeVector.Z);
-            result = new Vector3(res.X, 1, res.Y);
-
-            return result;
+            return new Vector3(res.X, 1, res.Y);
         }
     }
 }
