@@ -252,18 +252,18 @@ namespace zombie_ops
                                 {
 
                                         // On level 0 the soldier at (7, 1, 17) plays sound 57 when
-                                        // the player first comes within 5 units. Clearing level0
-                                        // makes the sound play only once.
-                                        if (level0 && Vector3.Distance(camera.cameraPosition, new Vector3(7, 1, 17)) < 5)
+                                        // the player first comes within 5 units. Clearing
+                                        // tutorial_greeting makes the sound play only once.
+                                        if (tutorial_greeting && Vector3.Distance(camera.cameraPosition, new Vector3(7, 1, 17)) < 5)
                                         {
-                                            level0 = false;
+                                            tutorial_greeting = false;
                                             sounds[57].Play();
                                         }
 
                                         // Before that first approach the soldier keeps a fixed
                                         // facing. Afterwards it turns toward the camera every
                                         // frame.
-                                        if (level0)
+                                        if (tutorial_greeting)
                                         {
                                             DrawModel(soldier, (Matrix.Identity * Matrix.CreateRotationY(1.57f) * Matrix.CreateTranslation(7, 1, 17)), camera.view, camera.projection, head_soldier_image, 1);
                                         }

@@ -46,7 +46,7 @@ namespace zombie_ops
             // life and energy, so those carry over between the other levels.
             if(level == 0)
             {
-                level0 = true;
+                tutorial_greeting = true;
                 map = new int[10, 4, 50];
                 max_x = map.GetLength(0);
                 max_z = map.GetLength(2);

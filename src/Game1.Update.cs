@@ -220,7 +220,7 @@ namespace zombie_ops
                     if (loading < 2)
                     {
                         // load_all runs only when loading is exactly 1, so it never runs twice.
-                        // The earlier step that sets loading to 1 is elsewhere.
+                        // Draw sets loading to 1.
                         if (loading == 1)
                         {
                             load_all();

@@ -52,7 +52,7 @@ namespace zombie_ops {
         private Model shuriken;
         private Texture2D shuriken_image;
 
-        private bool level0 = false;
+        private bool tutorial_greeting = false;
         private int level_timer = 0;
 
         //AI
