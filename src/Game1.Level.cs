@@ -884,9 +884,9 @@ namespace zombie_ops
             // the yard.
             if(level == 0)
             {
-                for (int i = 0; i < 10; i++)
+                for (int i = 0; i < max_x; i++)
                 {
-                    for (int j = 0; j < 50; j++)
+                    for (int j = 0; j < max_z; j++)
                     {
                         if (j < 15)
                         {
